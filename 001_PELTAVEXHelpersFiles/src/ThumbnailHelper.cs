@@ -1,0 +1,57 @@
+using PELTAVEX.Helpers.Files.Images;
+using PELTAVEX.Helpers.Files.Resource;
+using PELTAVEX.Helpers.Images.Models;
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Drawing.Drawing2D;
+using System.IO;
+
+namespace PELTAVEX.Helpers.Files
+{
+    public class ThumbnailHelper
+    {
+        static int ThumbWidth = 64;
+        static int ThumbHeight = 64;
+        static int ThumbQuality = 60;
+        static int ThumbCompressionLevel = 60;
+        static int ThumbColorDepth = 256;
+
+
+        public static void GenerateThumbnailsInFolder(string path, string basePath, string thumbPath)
+        {
+            List<FolderFile> files = FileHelper.GetFileList(path, basePath, "image");
+            foreach(FolderFile file in files)
+            {
+                try
+                {
+                    string thumbFile = Path.Combine(thumbPath, file.ThumbnailName);
+                    FileInfo thumbFileInfo = new FileInfo(thumbFile);
+
+                    // A thumbnail is rebuilt when it is missing or was last written more than an
+                    // hour ago.
+                    if (!thumbFileInfo.Exists || thumbFileInfo.LastWriteTime<DateTime.Now.AddHours(-1))
+                    {
+                        // String.Contains tests for a substring, so an empty extension matches
+                        // here and the thumbnail goes down the JPEG branch.
+                        if (".jpg,.jpeg,.bmp,.gif".Contains(thumbFileInfo.Extension))
+                        {
+                            // The source image from FromFile is not disposed here, so the original
+                            // file may stay open; the JPEG branch pads with white, the PNG branch
+                            // with transparency.
+                            Image thumb = ImageHelper.ResizeImage(Image.FromFile(file.Path), ThumbWidth, ThumbHeight, Color.White, ResizeStyle.AutoCrop, true);
+                            ImageHelper.SaveJpeg(thumbFile, thumb, ThumbQuality);
+                            thumb.Dispose();
+                        }
+                        else if (".png".Contains(thumbFileInfo.Extension))
+                        {
+                            Image thumb = ImageHelper.ResizeImage(Image.FromFile(file.Path), ThumbWidth, ThumbHeight, Color.Transparent, ResizeStyle.AutoCrop, true);
+                            ImageHelper.SavePng(thumbFile, thumb, ThumbCompressionLevel, ThumbColorDepth);
+                            thumb.Dispose();
+                        }
+                    }
+                }catch(Exception){}
+            }
+        }
+    }
+}
