@@ -795,6 +795,11 @@ namespace PELTAVEX.Helpers.Files
 
         public static void AddSecurityRule(string filePath, string account, FileSystemRights rights, AccessControlType controlType)
         {
+            if (Environment.OSVersion.Platform == PlatformID.Unix)
+            {
+                SetUnixOwnerBits(filePath, rights);
+                return;
+            }
             FileSystemSecurity fileSecurity;
             if (File.Exists(filePath))
             {
@@ -817,6 +822,11 @@ namespace PELTAVEX.Helpers.Files
 
         public static void SetSecurityRule(string filePath, string account, FileSystemRights rights, AccessControlType controlType)
         {
+            if (Environment.OSVersion.Platform == PlatformID.Unix)
+            {
+                SetUnixOwnerBits(filePath, rights);
+                return;
+            }
             FileSystemSecurity fileSecurity;
             if (File.Exists(filePath))
             {
@@ -836,6 +846,18 @@ namespace PELTAVEX.Helpers.Files
             {
                 Directory.SetAccessControl(filePath, (DirectorySecurity)fileSecurity);
             }
+        }
+
+        /// <summary>
+        /// 没有ACL的平台：按给定权限设置文件所有者的Unix读、写位
+        /// </summary>
+        private static void SetUnixOwnerBits(string filePath, FileSystemRights rights)
+        {
+            Mono.Unix.UnixFileSystemInfo entry = Mono.Unix.UnixFileSystemInfo.GetFileSystemEntry(filePath.Replace('\\', '/'));
+            Mono.Unix.FileAccessPermissions bits = entry.FileAccessPermissions & ~(Mono.Unix.FileAccessPermissions.UserRead | Mono.Unix.FileAccessPermissions.UserWrite);
+            if ((rights & FileSystemRights.ReadData) != 0) bits |= Mono.Unix.FileAccessPermissions.UserRead;
+            if ((rights & FileSystemRights.WriteData) != 0) bits |= Mono.Unix.FileAccessPermissions.UserWrite;
+            entry.FileAccessPermissions = bits;
         }
 
         private static void SetAttribute(string path, FileAttributes attr, bool isTrue)

@@ -3,6 +3,7 @@ using System.IO;
 using System.Security.AccessControl;
 using System.Security.Principal;
 using System.Security;
+using Mono.Unix;
 
 namespace PELTAVEX.Helpers.Files.Resource
 {
@@ -117,6 +118,14 @@ namespace PELTAVEX.Helpers.Files.Resource
         /// </summary>
         public void LoadSecurityInfo()
         {
+            if (Environment.OSVersion.Platform == PlatformID.Unix)
+            {
+                // 没有ACL的平台：文件所有者的Unix权限位代替当前用户的规则
+                FileSystemRights rights = UnixOwnerRights();
+                this.IsBrowsable = rights.HasFlag(FileSystemRights.Read);
+                this.IsWritable = !new System.IO.FileInfo(this.Path).IsReadOnly && rights.HasFlag(FileSystemRights.Write);
+                return;
+            }
             // Both File and Directory security derive from FileSystemSecurity, so one variable
             // serves files and folders alike; a path that is neither makes the Directory call
             // throw.
@@ -181,8 +190,12 @@ namespace PELTAVEX.Helpers.Files.Resource
         {
             // Same file-or-directory selection as LoadSecurityInfo; a missing path throws from
             // Directory.GetAccessControl.
-            FileSystemSecurity FileSecurity;
-            if (System.IO.File.Exists(this.Path))
+            FileSystemSecurity FileSecurity = null;
+            if (Environment.OSVersion.Platform == PlatformID.Unix)
+            {
+                // 没有ACL的平台：只有文件所有者一行，其权限来自所有者的Unix权限位
+            }
+            else if (System.IO.File.Exists(this.Path))
             {
                 FileSecurity = System.IO.File.GetAccessControl(this.Path);
             }
@@ -205,6 +218,11 @@ namespace PELTAVEX.Helpers.Files.Resource
                     break;
             }
             content += "<tbody>";
+            if (FileSecurity == null)
+            {
+                content += "<tr><td>" + UnixOwner() + "</td><td>" + AccessControlType.Allow.ToString() + "</td><td>" + UnixOwnerRights().ToString() + "</td></tr>";
+            }
+            else
             foreach (FileSystemAccessRule rule in FileSecurity.GetAccessRules(true, true, typeof(NTAccount)))
             {
                 // Identity and rights text go into the HTML without encoding, so the output is
@@ -214,6 +232,24 @@ namespace PELTAVEX.Helpers.Files.Resource
             content += "</tbody>";
             content += "</table>";
             return content;
+        }
+
+        private string UnixOwner()
+        {
+            return UnixFileSystemInfo.GetFileSystemEntry(this.Path.Replace('\\', '/')).OwnerUser.UserName;
+        }
+
+        /// <summary>
+        /// 所有者的Unix读、写、执行位所授予的权限
+        /// </summary>
+        private FileSystemRights UnixOwnerRights()
+        {
+            FileAccessPermissions bits = UnixFileSystemInfo.GetFileSystemEntry(this.Path.Replace('\\', '/')).FileAccessPermissions;
+            FileSystemRights rights = 0;
+            if ((bits & FileAccessPermissions.UserRead) != 0) rights |= FileSystemRights.Read;
+            if ((bits & FileAccessPermissions.UserWrite) != 0) rights |= FileSystemRights.Write;
+            if ((bits & FileAccessPermissions.UserExecute) != 0) rights |= FileSystemRights.ExecuteFile;
+            return rights;
         }
         #endregion
     }

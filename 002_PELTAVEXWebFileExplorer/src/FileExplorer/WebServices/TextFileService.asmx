@@ -1,0 +1,1 @@
+<%@ WebService Language="C#" CodeBehind="TextFileService.cs" Class="PELTAVEX.Web.FileExplorer.FileExplorer.WebServices.TextFileService" %>
