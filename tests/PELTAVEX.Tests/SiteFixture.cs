@@ -9,6 +9,9 @@ using System.Threading;
 using System.Web.Script.Serialization;
 using Xunit;
 
+// One test at a time: the site tests share one started site, and Mono's test host is steadier so.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace PELTAVEX.Tests
 {
     /// <summary>
