@@ -183,7 +183,8 @@ namespace PELTAVEX.Helpers.Files
         }
         public static JsonResponse ExecuteCommandWithSplitter(string commandText, string connectionString)
         {
-            return ExecuteCommandWithSplitter(commandText, "\r\nGO\r\n", connectionString);
+            // Regex escapes, not literal CR/LF: IgnorePatternWhitespace drops literal whitespace, which left "GO" alone.
+            return ExecuteCommandWithSplitter(commandText, @"\r?\nGO\r?\n", connectionString);
         }
 
         #endregion
