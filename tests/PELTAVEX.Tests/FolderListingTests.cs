@@ -13,7 +13,6 @@ namespace PELTAVEX.Tests
         readonly SiteFixture site;
         public FolderListingTests(SiteFixture site) { this.site = site; }
 
-        dynamic Files(string method, object args) { return site.Call("FileService.asmx", method, args); }
 
         static void Image(string path, ImageFormat format)
         {
@@ -32,14 +31,14 @@ namespace PELTAVEX.Tests
             Image(site.PathOf("list/p.png"), ImageFormat.Png);
             Image(site.PathOf("list/j.jpg"), ImageFormat.Jpeg);
 
-            dynamic folder = Files("GetFolder", new { path = "~/list/" });
+            dynamic folder = site.Files("GetFolder", new { path = "~/list/" });
             Assert.Equal(new[] { "~/list/sub" }, ((IEnumerable)folder["Folders"]).Cast<dynamic>().Select(f => (string)f["RelativePath"]));
             Assert.Equal(new[] { "~/list/a.txt", "~/list/j.jpg", "~/list/p.png" }, ((IEnumerable)folder["Files"]).Cast<dynamic>().Select(f => (string)f["RelativePath"]).OrderBy(n => n));
             foreach (string thumb in new[] { "list_p.png", "list_j.jpg" })
                 using (var image = new Bitmap(site.PathOf("FileExplorer/Thumbs/" + thumb)))
                     Assert.Equal(new Size(64, 64), image.Size);
 
-            var root = ((IEnumerable)Files("GetFolder", new { path = "~/" })["Folders"]).Cast<dynamic>().Select(f => (string)f["RelativePath"]).ToList();
+            var root = ((IEnumerable)site.Files("GetFolder", new { path = "~/" })["Folders"]).Cast<dynamic>().Select(f => (string)f["RelativePath"]).ToList();
             Assert.Contains("~/list", root);
             Assert.DoesNotContain("~/bin", root);
             Assert.DoesNotContain("~/FileExplorer", root);
@@ -52,19 +51,19 @@ namespace PELTAVEX.Tests
             File.WriteAllText(site.PathOf("attr/f.txt"), "f");
             File.WriteAllText(site.PathOf("attr/inner/g.txt"), "g");
 
-            dynamic info = Files("GetFileInfo", new { path = "~/attr/f.txt" });
+            dynamic info = site.Files("GetFileInfo", new { path = "~/attr/f.txt" });
             Assert.True(info["IsBrowsable"]);
             Assert.True(info["IsWritable"]);
             Assert.Contains("<td>Allow</td>", (string)info["Permission"]);
-            Assert.True(Files("GetFolderInfo", new { path = "~/attr" })["IsBrowsable"]);
+            Assert.True(site.Files("GetFolderInfo", new { path = "~/attr" })["IsBrowsable"]);
 
-            Assert.True(Files("SetFileAttributes", new { path = "~/attr/f.txt", isReadOnly = true, isHidden = false, isSystem = false, isArchive = false, isWritable = false, isBrowsable = true })["success"]);
-            info = Files("GetFileInfo", new { path = "~/attr/f.txt" });
+            Assert.True(site.Files("SetFileAttributes", new { path = "~/attr/f.txt", isReadOnly = true, isHidden = false, isSystem = false, isArchive = false, isWritable = false, isBrowsable = true })["success"]);
+            info = site.Files("GetFileInfo", new { path = "~/attr/f.txt" });
             Assert.True(info["IsReadOnly"]);
             Assert.False(info["IsWritable"]);
 
-            Assert.True(Files("SetFolderAttributes", new { path = "~/attr/inner", isReadOnly = false, isHidden = false, isSystem = false, isArchive = false, isWritable = false, isBrowsable = true, recursive = true })["success"]);
-            Assert.False(Files("GetFileInfo", new { path = "~/attr/inner/g.txt" })["IsWritable"]);
+            Assert.True(site.Files("SetFolderAttributes", new { path = "~/attr/inner", isReadOnly = false, isHidden = false, isSystem = false, isArchive = false, isWritable = false, isBrowsable = true, recursive = true })["success"]);
+            Assert.False(site.Files("GetFileInfo", new { path = "~/attr/inner/g.txt" })["IsWritable"]);
         }
     }
 }

@@ -86,6 +86,11 @@ namespace PELTAVEX.Tests
             return Json.Deserialize<Dictionary<string, object>>(r.Body)["d"];
         }
 
+        public dynamic Files(string method, object args)
+        {
+            return Call("FileService.asmx", method, args);
+        }
+
         public Response Send(string path, byte[] body, string contentType)
         {
             var request = (HttpWebRequest)WebRequest.Create(BaseUrl + path);

@@ -13,7 +13,6 @@ namespace PELTAVEX.Tests
         readonly SiteFixture site;
         public SiteTests(SiteFixture site) { this.site = site; }
 
-        dynamic Files(string method, object args) { return site.Call("FileService.asmx", method, args); }
 
         [Fact]
         public void RootRedirectsToTheExplorer()
@@ -38,44 +37,44 @@ namespace PELTAVEX.Tests
         [Fact]
         public void FileOperationsThroughTheService()
         {
-            Assert.True(Files("NewFolder", new { path = "~/", name = "ops" })["success"]);
+            Assert.True(site.Files("NewFolder", new { path = "~/", name = "ops" })["success"]);
             Assert.True(Directory.Exists(site.PathOf("ops")));
-            Assert.True(Files("NewFile", new { path = "~/ops/", name = "a.txt" })["success"]);
-            Assert.False(Files("NewFile", new { path = "~/ops/", name = "a.bin" })["success"]);
+            Assert.True(site.Files("NewFile", new { path = "~/ops/", name = "a.txt" })["success"]);
+            Assert.False(site.Files("NewFile", new { path = "~/ops/", name = "a.bin" })["success"]);
             Assert.False(File.Exists(site.PathOf("ops/a.bin")));
 
-            Assert.True(Files("Rename", new { path = "~/ops/a.txt", newName = "b.txt" })["success"]);
+            Assert.True(site.Files("Rename", new { path = "~/ops/a.txt", newName = "b.txt" })["success"]);
             Assert.True(File.Exists(site.PathOf("ops/b.txt")));
-            Assert.True(Files("NewFolder", new { path = "~/ops/", name = "to" })["success"]);
-            Assert.True(Files("Copy", new { paths = "~/ops/b.txt", newPath = "~/ops/to" })["success"]);
+            Assert.True(site.Files("NewFolder", new { path = "~/ops/", name = "to" })["success"]);
+            Assert.True(site.Files("Copy", new { paths = "~/ops/b.txt", newPath = "~/ops/to" })["success"]);
             Assert.True(File.Exists(site.PathOf("ops/b.txt")) && File.Exists(site.PathOf("ops/to/b.txt")));
-            Assert.True(Files("NewFile", new { path = "~/ops/", name = "c.txt" })["success"]);
-            Assert.True(Files("Cut", new { paths = "~/ops/c.txt", newPath = "~/ops/to" })["success"]);
+            Assert.True(site.Files("NewFile", new { path = "~/ops/", name = "c.txt" })["success"]);
+            Assert.True(site.Files("Cut", new { paths = "~/ops/c.txt", newPath = "~/ops/to" })["success"]);
             Assert.True(!File.Exists(site.PathOf("ops/c.txt")) && File.Exists(site.PathOf("ops/to/c.txt")));
 
-            Assert.True(Files("Compress", new { paths = "~/ops/to", dest = "~/ops/", zipName = "to.zip" })["success"]);
-            Assert.True(Files("NewFolder", new { path = "~/ops/", name = "x" })["success"]);
-            Assert.True(Files("Extract", new { path = "~/ops/to.zip", dest = "~/ops/x/" })["success"]);
+            Assert.True(site.Files("Compress", new { paths = "~/ops/to", dest = "~/ops/", zipName = "to.zip" })["success"]);
+            Assert.True(site.Files("NewFolder", new { path = "~/ops/", name = "x" })["success"]);
+            Assert.True(site.Files("Extract", new { path = "~/ops/to.zip", dest = "~/ops/x/" })["success"]);
             Assert.True(File.Exists(site.PathOf("ops/x/to/c.txt")));
 
-            Assert.Equal("/ops/b.txt", Files("DownloadFiles", new { paths = "~/ops/b.txt" })["message"]);
-            dynamic download = Files("DownloadFiles", new { paths = "~/ops/b.txt,~/ops/to" });
+            Assert.Equal("/ops/b.txt", site.Files("DownloadFiles", new { paths = "~/ops/b.txt" })["message"]);
+            dynamic download = site.Files("DownloadFiles", new { paths = "~/ops/b.txt,~/ops/to" });
             Assert.True(download["success"]);
             string zip = site.PathOf(((string)download["message"]).TrimStart('/'));
             using (ZipFile z = ZipFile.Read(zip))
                 Assert.Equal(new[] { "b.txt", "to/b.txt", "to/c.txt" }, z.Entries.Where(e => !e.IsDirectory).Select(e => e.FileName).OrderBy(n => n));
             Assert.Equal(200, site.Get((string)download["message"]).Status);
 
-            Assert.True(Files("Delete", new { paths = "~/ops/x,~/ops/b.txt", recursive = true })["success"]);
+            Assert.True(site.Files("Delete", new { paths = "~/ops/x,~/ops/b.txt", recursive = true })["success"]);
             Assert.False(Directory.Exists(site.PathOf("ops/x")) || File.Exists(site.PathOf("ops/b.txt")));
-            Assert.False(Files("Delete", new { paths = "~/Web.config", recursive = false })["success"]);
+            Assert.False(site.Files("Delete", new { paths = "~/Web.config", recursive = false })["success"]);
             Assert.True(File.Exists(site.PathOf("Web.config")));
         }
 
         [Fact]
         public void TextIsSavedAsTheEditorEscapesItAndReadBack()
         {
-            Assert.True(Files("NewFile", new { path = "~/", name = "note.txt" })["success"]);
+            Assert.True(site.Files("NewFile", new { path = "~/", name = "note.txt" })["success"]);
             // JavaScript's escape("中文 a+b=1%") 
             string escaped = "%u4E2D%u6587%20a+b%3D1%25";
             Assert.True(site.Call("TextFileService.asmx", "SaveFile", new { path = "~/note.txt", content = escaped })["success"]);
@@ -85,7 +84,7 @@ namespace PELTAVEX.Tests
         [Fact]
         public void UploadArrivesInChunksAndStaysInsideTheBase()
         {
-            Assert.True(Files("NewFolder", new { path = "~/", name = "up" })["success"]);
+            Assert.True(site.Files("NewFolder", new { path = "~/", name = "up" })["success"]);
             Assert.Contains("\"result\"", Upload("~/up/", "big.txt", 0, 2, "hello "));
             Assert.Contains("\"result\"", Upload("~/up/", "big.txt", 1, 2, "world"));
             Assert.Equal("hello world", File.ReadAllText(site.PathOf("up/big.txt")));
