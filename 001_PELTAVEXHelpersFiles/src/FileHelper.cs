@@ -645,7 +645,7 @@ namespace PELTAVEX.Helpers.Files
                             MoveDirectory(curFile, dest, overwrite);
                         }
                         else {
-                            CopyDirectory(curFile, dest, overwrite);
+                            CopyDirectory(curFile, Path.Combine(dest, new DirectoryInfo(curFile).Name), overwrite);
                         }
                     }
                     catch (Exception ex)

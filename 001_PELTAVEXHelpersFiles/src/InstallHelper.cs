@@ -128,15 +128,15 @@ namespace PELTAVEX.Helpers.Files
                 {
                     // The packaged web.config.txt replaces any existing web.config; removing it
                     // first lets the later rename succeed.
-                    if (System.IO.File.Exists(System.IO.Path.Combine(dest, "web.config")))
+                    foreach (string oldConfig in System.IO.Directory.GetFiles(dest).Where(f => string.Equals(System.IO.Path.GetFileName(f), "web.config", StringComparison.OrdinalIgnoreCase)))
                     {
-                        System.IO.File.Delete(System.IO.Path.Combine(dest, "web.config"));
+                        System.IO.File.Delete(oldConfig);
                     }
                     string configFile = System.IO.Path.Combine(dest, "web.config.txt");
                     rlt.message += UpdateWebConfig(configFile, connectionString).message;
                 }
                 //还原BIN目录
-                FileHelper.Cut(System.IO.Path.Combine(dest, "bin_temp"), System.IO.Path.Combine(dest, "bin"));
+                FileHelper.CopyContents(System.IO.Path.Combine(dest, "bin_temp"), System.IO.Path.Combine(dest, "bin"));
                 if (System.IO.Directory.Exists(System.IO.Path.Combine(dest, "bin_temp")))
                 {
                     System.IO.Directory.Delete(System.IO.Path.Combine(dest, "bin_temp"), true);

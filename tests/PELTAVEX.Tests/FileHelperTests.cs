@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using PELTAVEX.Helpers.Base;
 using PELTAVEX.Helpers.Files;
@@ -24,6 +25,59 @@ namespace PELTAVEX.Tests
                 Assert.True(File.Exists(t.Combine("bin/sub/more.dll")));
                 Assert.False(File.Exists(t.Combine("page.aspx")));
                 Assert.False(Directory.Exists(t.Combine("scripts")));
+            }
+        }
+
+        [Fact]
+        public void ClashingNamesAreNumberedAndNamesClimbingOutRefused()
+        {
+            using (var t = new TempFolder())
+            {
+                t.Write("a.txt");
+                t.Write("a-1.txt");
+                Assert.Equal("a-2.txt", FileHelper.FixFileName(t.Path, "a.txt"));
+                Assert.False(ResourceHelper.CreateTextFile(t.Path, "../out.txt", true).success);
+                Assert.False(ResourceHelper.CreateFolder(t.Path, "../out").success);
+                Assert.True(ResourceHelper.CreateTextFile(t.Path, "c.txt", false, "hi").success);
+                Assert.False(ResourceHelper.Rename(t.Combine("c.txt"), "a.txt").success);
+                Assert.True(ResourceHelper.Rename(t.Combine("c.txt"), "d").success);
+                Assert.Equal("hi", File.ReadAllText(t.Combine("d.txt")).Trim());
+            }
+        }
+
+        [Fact]
+        public void RelocateCopiesAndMovesFilesAndFolders()
+        {
+            using (var t = new TempFolder())
+            {
+                var items = new List<string> { t.Write("f.txt"), Path.GetDirectoryName(t.Write("d/sub/g.txt")) };
+                Directory.CreateDirectory(t.Combine("copy"));
+                Directory.CreateDirectory(t.Combine("moved"));
+                Assert.True(ResourceHelper.Relocate(items, t.Combine("copy"), false).success);
+                Assert.True(File.Exists(t.Combine("copy/f.txt")) && File.Exists(t.Combine("copy/sub/g.txt")) && File.Exists(items[0]));
+                Assert.True(ResourceHelper.Relocate(items, t.Combine("moved"), true).success);
+                Assert.True(File.Exists(t.Combine("moved/f.txt")) && File.Exists(t.Combine("moved/sub/g.txt")));
+                Assert.False(File.Exists(items[0]) || Directory.Exists(items[1]));
+            }
+        }
+
+        [Fact]
+        public void SizesAndWritableFolderCheck()
+        {
+            using (var t = new TempFolder())
+            {
+                t.Write("x.txt", "12345");
+                t.Write("s/y.txt", "678");
+                Assert.Equal(8, FileHelper.GetDirectorySize(t.Path));
+                Assert.Equal(8, ResourceHelper.GetDirectorySize(t.Path));
+                Assert.Equal(0, FileHelper.GetDirectorySize(t.Combine("none")));
+                Assert.Equal("500 bytes", FileHelper.SizeToString(500));
+                Assert.Equal("2 KB", FileHelper.SizeToString(2048));
+                Assert.Equal("3 MB", FileHelper.SizeToString(3L << 20));
+                Assert.Equal("-5 GB", FileHelper.SizeToString(-(5L << 30)));
+                Assert.True(FileHelper.CheckSystemPath(t.Path));
+                Assert.False(FileHelper.CheckSystemPath(t.Combine("none")));
+                Assert.Equal(new[] { t.Combine("x.txt") }, Directory.GetFiles(t.Path));
             }
         }
     }

@@ -10,7 +10,7 @@ namespace PELTAVEX.Tests
 {
     public class ZipHelperTests
     {
-        static List<string> Entries(string zip)
+        internal static List<string> Entries(string zip)
         {
             using (ZipFile z = ZipFile.Read(zip))
                 return z.Entries.Where(e => !e.IsDirectory).Select(e => e.FileName.TrimStart('/')).OrderBy(n => n).ToList();
