@@ -135,7 +135,8 @@ namespace PELTAVEX.Helpers.Files
                     string configFile = System.IO.Path.Combine(dest, "web.config.txt");
                     rlt.message += UpdateWebConfig(configFile, connectionString).message;
                 }
-                //还原BIN目录
+                //还原BIN目录（新安装的文件夹还没有bin）
+                System.IO.Directory.CreateDirectory(System.IO.Path.Combine(dest, "bin"));
                 FileHelper.CopyContents(System.IO.Path.Combine(dest, "bin_temp"), System.IO.Path.Combine(dest, "bin"));
                 if (System.IO.Directory.Exists(System.IO.Path.Combine(dest, "bin_temp")))
                 {
