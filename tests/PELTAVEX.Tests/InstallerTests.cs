@@ -70,6 +70,25 @@ namespace PELTAVEX.Tests
         }
 
         [Fact]
+        public void InstallFolderBacksUpTheFolderThenUnpacks()
+        {
+            using (var t = new TempFolder())
+            {
+                t.Write("skin/old.css", "old");
+                t.Write("new/new.css", "new");
+                string zip = t.Combine("skin.zip");
+                InstallHelper.BackupFolder(t.Combine("new"), zip);
+                Directory.CreateDirectory(t.Combine("backup"));
+                InstallHelper.InstallFolder(zip, t.Combine("skin"), t.Combine("backup"));
+
+                Assert.Equal("new", File.ReadAllText(t.Combine("skin/new.css")));
+                string backup = Directory.GetFiles(t.Combine("backup")).Single();
+                Assert.StartsWith("[skin]BACKUP-", Path.GetFileName(backup));
+                Assert.Equal(new[] { "old.css" }, ZipHelperTests.Entries(backup));
+            }
+        }
+
+        [Fact]
         public void WebConfigEditsSurviveSaveAndReload()
         {
             using (var t = new TempFolder())
