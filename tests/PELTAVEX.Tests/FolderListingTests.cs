@@ -56,7 +56,9 @@ namespace PELTAVEX.Tests
             Assert.True(info["IsBrowsable"]);
             Assert.True(info["IsWritable"]);
             Assert.Contains("<td>Allow</td>", (string)info["Permission"]);
-            Assert.True(Files("GetFolderInfo", new { path = "~/attr" })["IsBrowsable"]);
+            dynamic folder = Files("GetFolderInfo", new { path = "~/attr" });
+            Assert.True(folder["IsBrowsable"]);
+            Assert.Equal(2, folder["Size"]);
 
             Assert.True(Files("SetFileAttributes", new { path = "~/attr/f.txt", isReadOnly = true, isHidden = false, isSystem = false, isArchive = false, isWritable = false, isBrowsable = true })["success"]);
             info = Files("GetFileInfo", new { path = "~/attr/f.txt" });

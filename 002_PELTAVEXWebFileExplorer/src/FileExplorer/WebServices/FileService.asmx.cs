@@ -78,6 +78,7 @@ namespace PELTAVEX.Web.FileExplorer.FileExplorer.WebServices
             path = path.Replace("~", config.BasePath);
             string mapPath = Server.MapPath(path);
             Folder folderInfo = new Folder(mapPath, GetBasePath(), config.Language);
+            folderInfo.Size = FileHelper.GetDirectorySize(mapPath);
             return folderInfo;
         }
 
