@@ -55,7 +55,9 @@ namespace PELTAVEX.Tests
             Assert.True(info["IsBrowsable"]);
             Assert.True(info["IsWritable"]);
             Assert.Contains("<td>Allow</td>", (string)info["Permission"]);
-            Assert.True(site.Files("GetFolderInfo", new { path = "~/attr" })["IsBrowsable"]);
+            dynamic folder = site.Files("GetFolderInfo", new { path = "~/attr" });
+            Assert.True(folder["IsBrowsable"]);
+            Assert.Equal(2, folder["Size"]);
 
             Assert.True(site.Files("SetFileAttributes", new { path = "~/attr/f.txt", isReadOnly = true, isHidden = false, isSystem = false, isArchive = false, isWritable = false, isBrowsable = true })["success"]);
             info = site.Files("GetFileInfo", new { path = "~/attr/f.txt" });
