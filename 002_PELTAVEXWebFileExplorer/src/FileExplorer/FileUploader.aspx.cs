@@ -20,9 +20,9 @@ namespace PELTAVEX.Web.FileExplorer.FileExplorer
             }
 
             //获取max_file_size
-            var section = (System.Web.Configuration.HttpRuntimeSection)ConfigurationManager.GetSection("httpRuntime");
+            var section = (System.Web.Configuration.HttpRuntimeSection)ConfigurationManager.GetSection("system.web/httpRuntime");
             string max_file_size = "10mb";
-            if (section != null) { max_file_size = FileHelper.SizeToString(section.MaxRequestLength); }
+            if (section != null) { max_file_size = FileHelper.SizeToString(section.MaxRequestLength * 1024L); }
 
             //js字符串
             string javascriptMaxSize = string.Format("var max_file_size = \"{0}\";\n", max_file_size);

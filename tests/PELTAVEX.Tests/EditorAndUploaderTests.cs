@@ -1,0 +1,37 @@
+using System;
+using System.IO;
+using Xunit;
+
+namespace PELTAVEX.Tests
+{
+    [Collection("site")]
+    public class EditorAndUploaderTests
+    {
+        readonly SiteFixture site;
+        public EditorAndUploaderTests(SiteFixture site) { this.site = site; }
+
+        [Fact]
+        public void UploaderIsSetUpFromTheRequestAndTheConfiguredLimit()
+        {
+            string page = site.Get("/FileExplorer/FileUploader.aspx?path=~/up%20x/&filters=image").Body;
+            Assert.Contains("var url = \"WebServices/Upload.ashx?path=~/up%20x/\";", page);
+            Assert.Contains("extensions: \"jpg,gif,png,bmp,svg\"", page);
+            Assert.Contains("var max_file_size = \"100 MB\";", page);
+            Assert.Contains("node_modules/plupload/js/plupload.full.min.js", page);
+        }
+
+        [Fact]
+        public void EditorShowsTheFileOrSaysItIsMissing()
+        {
+            string name = "note-" + Guid.NewGuid().ToString("N") + ".txt";
+            File.WriteAllText(site.PathOf(name), "中文 <b>&");
+            string page = site.Get("/FileExplorer/TextEditor.aspx?Path=~/" + name).Body;
+            Assert.Contains("中文 &lt;b&gt;&amp;</textarea>", page);
+            Assert.Contains("var file_path = \"~/" + name + "\";", page);
+
+            string missing = site.Get("/FileExplorer/TextEditor.aspx?Path=~/missing-" + name).Body;
+            Assert.Contains("id=\"pnlNoFile\"", missing);
+            Assert.DoesNotContain("<textarea", missing);
+        }
+    }
+}
