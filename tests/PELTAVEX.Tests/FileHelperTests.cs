@@ -62,7 +62,7 @@ namespace PELTAVEX.Tests
         }
 
         [Fact]
-        public void SizesAndWritableFolderCheck()
+        public void SizesAndWritableChecks()
         {
             using (var t = new TempFolder())
             {
@@ -77,6 +77,8 @@ namespace PELTAVEX.Tests
                 Assert.Equal("-5 GB", FileHelper.SizeToString(-(5L << 30)));
                 Assert.True(FileHelper.CheckSystemPath(t.Path));
                 Assert.False(FileHelper.CheckSystemPath(t.Combine("none")));
+                Assert.True(FileHelper.CheckSystemFile(t.Combine("x.txt")));
+                Assert.False(FileHelper.CheckSystemFile(t.Combine("none.txt")));
                 Assert.Equal(new[] { t.Combine("x.txt") }, Directory.GetFiles(t.Path));
             }
         }
