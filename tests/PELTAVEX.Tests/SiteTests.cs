@@ -45,6 +45,7 @@ namespace PELTAVEX.Tests
 
             Assert.True(site.Files("Rename", new { path = "~/ops/a.txt", newName = "b.txt" })["success"]);
             Assert.True(File.Exists(site.PathOf("ops/b.txt")));
+            Assert.False(site.Files("Rename", new { path = "~/Web.config", newName = "x.config" })["success"]);
             Assert.True(site.Files("NewFolder", new { path = "~/ops/", name = "to" })["success"]);
             Assert.True(site.Files("Copy", new { paths = "~/ops/b.txt", newPath = "~/ops/to" })["success"]);
             Assert.True(File.Exists(site.PathOf("ops/b.txt")) && File.Exists(site.PathOf("ops/to/b.txt")));

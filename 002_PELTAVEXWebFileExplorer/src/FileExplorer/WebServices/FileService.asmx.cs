@@ -225,7 +225,7 @@ namespace PELTAVEX.Web.FileExplorer.FileExplorer.WebServices
         [ScriptMethod(ResponseFormat = ResponseFormat.Json)]
         public JsonResponse Rename(string path, string newName)
         {
-            path = path.Replace("~", config.BasePath);
+            path = path.Replace("~/", config.BasePath);
             if (this.Allowed(path, "w"))
             {
                 path = Server.MapPath(path);
