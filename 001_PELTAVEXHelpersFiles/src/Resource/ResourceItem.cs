@@ -121,7 +121,7 @@ namespace PELTAVEX.Helpers.Files.Resource
             if (Environment.OSVersion.Platform == PlatformID.Unix)
             {
                 // 没有ACL的平台：文件所有者的Unix权限位代替当前用户的规则
-                FileSystemRights rights = UnixOwnerRights();
+                FileSystemRights rights = UnixOwnerRights(UnixEntry());
                 this.IsBrowsable = rights.HasFlag(FileSystemRights.Read);
                 this.IsWritable = !new System.IO.FileInfo(this.Path).IsReadOnly && rights.HasFlag(FileSystemRights.Write);
                 return;
@@ -220,7 +220,8 @@ namespace PELTAVEX.Helpers.Files.Resource
             content += "<tbody>";
             if (FileSecurity == null)
             {
-                content += "<tr><td>" + UnixOwner() + "</td><td>" + AccessControlType.Allow.ToString() + "</td><td>" + UnixOwnerRights().ToString() + "</td></tr>";
+                UnixFileSystemInfo entry = UnixEntry();
+                content += "<tr><td>" + entry.OwnerUser.UserName + "</td><td>" + AccessControlType.Allow.ToString() + "</td><td>" + UnixOwnerRights(entry).ToString() + "</td></tr>";
             }
             else
             foreach (FileSystemAccessRule rule in FileSecurity.GetAccessRules(true, true, typeof(NTAccount)))
@@ -234,17 +235,17 @@ namespace PELTAVEX.Helpers.Files.Resource
             return content;
         }
 
-        private string UnixOwner()
+        private UnixFileSystemInfo UnixEntry()
         {
-            return UnixFileSystemInfo.GetFileSystemEntry(this.Path.Replace('\\', '/')).OwnerUser.UserName;
+            return UnixFileSystemInfo.GetFileSystemEntry(this.Path.Replace('\\', '/'));
         }
 
         /// <summary>
         /// 所有者的Unix读、写、执行位所授予的权限
         /// </summary>
-        private FileSystemRights UnixOwnerRights()
+        private static FileSystemRights UnixOwnerRights(UnixFileSystemInfo entry)
         {
-            FileAccessPermissions bits = UnixFileSystemInfo.GetFileSystemEntry(this.Path.Replace('\\', '/')).FileAccessPermissions;
+            FileAccessPermissions bits = entry.FileAccessPermissions;
             FileSystemRights rights = 0;
             if ((bits & FileAccessPermissions.UserRead) != 0) rights |= FileSystemRights.Read;
             if ((bits & FileAccessPermissions.UserWrite) != 0) rights |= FileSystemRights.Write;
