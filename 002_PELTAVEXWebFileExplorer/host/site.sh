@@ -1,6 +1,6 @@
 #!/usr/bin/env bash
 # Serves the site on 127.0.0.1:$PORT: mono's FastCGI server behind nginx.
-#   site.sh start   builds if needed, starts both in the background
+#   site.sh start   builds the repo's site, starts both in the background
 #   site.sh stop    stops both
 # PORT (default 8080) is the one place the port is set; SITE_ROOT (default ../src) and
 # RUN_DIR (default .run at the repo's top) may point elsewhere.
@@ -21,7 +21,8 @@ stop() {
 if [ "${1:-start}" = stop ]; then stop; exit 0; fi
 stop
 
-if [ ! -f "$SITE_ROOT/bin/PELTAVEX.Web.FileExplorer.dll" ] || [ "$SITE_ROOT" = "$(cd "$here/../src" && pwd)" ]; then
+# the build writes into the repo's src/bin; a copy elsewhere comes already built
+if [ "$SITE_ROOT" = "$(cd "$here/../src" && pwd)" ]; then
     dotnet build "$here/../PELTAVEX.Web.FileExplorer.csproj" -nologo -v q
 fi
 
