@@ -35,7 +35,9 @@ namespace PELTAVEX.Example
                 string connectionString = DatabaseHelper.BuildConnectionString(server, database, user, password);
                 if (!Print(InstallHelper.InstallSystemFiles(Path.Combine(work, "web.zip"), site, backup, connectionString))) return false;
                 bool ok = Print(InstallHelper.InstallDatabase(server, database, user, password, Path.Combine(work, "script.sql")));
-                WebConfiglHelper config = new WebConfiglHelper(Path.Combine(site, "web.config"));
+                string webConfig = Path.Combine(site, "web.config");
+                if (!File.Exists(webConfig)) return false;
+                WebConfiglHelper config = new WebConfiglHelper(webConfig);
                 Console.WriteLine("web.config connection strings: " + string.Join(", ", config.GetConnectionStrings()));
                 return ok;
             }

@@ -856,7 +856,7 @@ namespace PELTAVEX.Helpers.Files
             Mono.Unix.UnixFileSystemInfo entry = Mono.Unix.UnixFileSystemInfo.GetFileSystemEntry(filePath.Replace('\\', '/'));
             Mono.Unix.FileAccessPermissions bits = entry.FileAccessPermissions & ~(Mono.Unix.FileAccessPermissions.UserRead | Mono.Unix.FileAccessPermissions.UserWrite);
             if ((rights & FileSystemRights.ReadData) != 0) bits |= Mono.Unix.FileAccessPermissions.UserRead;
-            if ((rights & FileSystemRights.WriteData) != 0) bits |= Mono.Unix.FileAccessPermissions.UserWrite;
+            if ((rights & FileSystemRights.WriteData) != 0 && (File.GetAttributes(filePath) & FileAttributes.ReadOnly) == 0) bits |= Mono.Unix.FileAccessPermissions.UserWrite;
             entry.FileAccessPermissions = bits;
         }
 

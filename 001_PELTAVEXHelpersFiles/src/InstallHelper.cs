@@ -97,9 +97,7 @@ namespace PELTAVEX.Helpers.Files
                 System.IO.Directory.CreateDirectory(destFolder);
             }
             System.IO.DirectoryInfo f = new System.IO.DirectoryInfo(destFolder);
-            // "hh" is the 12-hour clock, so backups made twelve hours apart on the same day get
-            // the same name.
-            backupFolder = System.IO.Path.Combine(backupFolder, string.Format("[{0}]BACKUP-{1}.zip",f.Name, System.DateTime.Now.ToString("yyyyMMddhhmmss")));
+            backupFolder = System.IO.Path.Combine(backupFolder, string.Format("[{0}]BACKUP-{1}.zip",f.Name, System.DateTime.Now.ToString("yyyyMMddHHmmss")));
             // Backup happens before unpacking so the previous contents can be restored; extraction
             // overwrites existing files.
             BackupFolder(destFolder, backupFolder);
@@ -262,7 +260,7 @@ namespace PELTAVEX.Helpers.Files
             // The site is zipped into web.zip and then wrapped in an outer zip, giving the same
             // nesting as an installer package.
             ZipHelper.GenerateZipFile(new List<string> { dest }, backpName, "", BaseHelper.INSTALL_EXCEPTIONS, false);
-            string newBackpName = System.IO.Path.Combine(backupPath, string.Format("Fullsite-Backup-{0}.zip", DateTime.Now.ToString("yyyy-MM-dd-hh-mm-ss")));
+            string newBackpName = System.IO.Path.Combine(backupPath, string.Format("Fullsite-Backup-{0}.zip", DateTime.Now.ToString("yyyy-MM-dd-HH-mm-ss")));
 
             ZipHelper.GenerateZipFile(new List<string> { backpName }, newBackpName, "", BaseHelper.INSTALL_EXCEPTIONS, false);
             // The temporary folder is removed only after the outer zip exists.

@@ -59,10 +59,14 @@ namespace PELTAVEX.Tests
             Assert.True(folder["IsBrowsable"]);
             Assert.Equal(2, folder["Size"]);
 
-            Assert.True(site.Files("SetFileAttributes", new { path = "~/attr/f.txt", isReadOnly = true, isHidden = false, isSystem = false, isArchive = false, isWritable = false, isBrowsable = true })["success"]);
+            Assert.True(site.Files("SetFileAttributes", new { path = "~/attr/f.txt", isReadOnly = true, isHidden = false, isSystem = false, isArchive = false, isWritable = true, isBrowsable = true })["success"]);
             info = site.Files("GetFileInfo", new { path = "~/attr/f.txt" });
             Assert.True(info["IsReadOnly"]);
             Assert.False(info["IsWritable"]);
+            site.Files("SetFileAttributes", new { path = "~/attr/f.txt", isReadOnly = false, isHidden = false, isSystem = false, isArchive = false, isWritable = true, isBrowsable = true });
+            info = site.Files("GetFileInfo", new { path = "~/attr/f.txt" });
+            Assert.False(info["IsReadOnly"]);
+            Assert.True(info["IsWritable"]);
 
             Assert.True(site.Files("SetFolderAttributes", new { path = "~/attr/inner", isReadOnly = false, isHidden = false, isSystem = false, isArchive = false, isWritable = false, isBrowsable = true, recursive = true })["success"]);
             Assert.False(site.Files("GetFileInfo", new { path = "~/attr/inner/g.txt" })["IsWritable"]);

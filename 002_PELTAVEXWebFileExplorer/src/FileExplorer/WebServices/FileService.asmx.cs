@@ -301,7 +301,7 @@ namespace PELTAVEX.Web.FileExplorer.FileExplorer.WebServices
                 return response;
             }
             paths = paths.Replace("~/", GetBasePath());
-            string zipName = string.Format("Download_{0}.zip", DateTime.Now.ToString("yyyyMMdd_hhmmss"));
+            string zipName = string.Format("Download_{0}.zip", DateTime.Now.ToString("yyyyMMdd_HHmmss"));
             string fileUrl = System.IO.Path.Combine(GetTempPath(), zipName);
             string fileAbsPath = VirtualPathUtility.ToAbsolute(fileUrl);
             string mapPath = Server.MapPath(fileUrl);
