@@ -10,7 +10,7 @@ namespace PELTAVEX.Helpers.Files
     {
         public static string BuildConnectionString(string server,string database,string userId,string password)
         {
-            string connectionString = String.Format("Data Source={0};Initial Catalog={1};User Id={2};Persist Security Info=True;Password={3}", server, database, userId, password);
+            string connectionString = new SqlConnectionStringBuilder { DataSource = server, InitialCatalog = database, UserID = userId, PersistSecurityInfo = true, Password = password }.ConnectionString;
 
             return connectionString;
         }
@@ -65,17 +65,18 @@ namespace PELTAVEX.Helpers.Files
 
             try
             {
-                SqlConnection conn = new SqlConnection(connectionString);
+                using (SqlConnection conn = new SqlConnection(connectionString))
+                {
+                    if (conn.State == System.Data.ConnectionState.Open) {
+                        conn.Close();
+                    }
 
-                if (conn.State == System.Data.ConnectionState.Open) {
-                    conn.Close();
+                    conn.Open();
+
+                    SqlCommand cmd = new SqlCommand(commandText, conn);
+                    cmd.ExecuteNonQuery();
+                    cmd.Connection.Close();
                 }
-
-                conn.Open();
-
-                SqlCommand cmd = new SqlCommand(commandText, conn);
-                cmd.ExecuteNonQuery();
-                cmd.Connection.Close();
 
                 response.success = true;
                 response.message = string.Format("SQL语句[{0}]执行成功", commandText);
@@ -94,23 +95,26 @@ namespace PELTAVEX.Helpers.Files
             int v = 0;
             try
             {
-                SqlConnection conn = new SqlConnection(connectionString);
-
-                if (conn.State == System.Data.ConnectionState.Open)
+                using (SqlConnection conn = new SqlConnection(connectionString))
                 {
-                    conn.Close();
-                }
-               
-                SqlCommand cmd = new SqlCommand(commandText, conn);
+                    if (conn.State == System.Data.ConnectionState.Open)
+                    {
+                        conn.Close();
+                    }
 
-                cmd.Connection.Open();
-                v = Convert.ToInt32(cmd.ExecuteScalar());
-                cmd.Connection.Close();
-                return v;
+                    SqlCommand cmd = new SqlCommand(commandText, conn);
+
+                    cmd.Connection.Open();
+                    object scalar = cmd.ExecuteScalar();
+                    v = scalar == DBNull.Value ? 0 : Convert.ToInt32(scalar);
+                    cmd.Connection.Close();
+                    return v;
+                }
             }
             catch (Exception)
             {
-                return v;
+                // -1: the query failed, as opposed to a NULL or 0 result
+                return -1;
             }
         }
 
@@ -231,7 +235,7 @@ namespace PELTAVEX.Helpers.Files
         {
             JsonResponse response = new JsonResponse();
 
-            if (TestDBExists(database, connectionString) == 0)
+            if (TestDBExists(database, connectionString) <= 0)
             {
                 string sql = string.Format("CREATE DATABASE [{0}]", (database ?? "").Replace("]", "]]"));
 

@@ -64,7 +64,7 @@ namespace PELTAVEX.Helpers.Files
             long mSize = kSize * 1024;
             long gSize = mSize * 1024;
 
-            if (size > kSize && size < mSize)
+            if (size >= kSize && size < mSize)
             {
                 sizeS = (size / kSize) + " KB";
             }
@@ -72,7 +72,7 @@ namespace PELTAVEX.Helpers.Files
             {
                 sizeS = (size / mSize) + " MB";
             }
-            else if (size > gSize)
+            else if (size >= gSize)
             {
                 sizeS = (size / gSize) + " GB";
             }
@@ -229,10 +229,11 @@ namespace PELTAVEX.Helpers.Files
             JsonResponse json = new JsonResponse();
             try
             {
-                StreamWriter sw = new StreamWriter(filePath);
-                sw.Write(content);
-                sw.Flush();
-                sw.Close();
+                using (StreamWriter sw = new StreamWriter(filePath))
+                {
+                    sw.Write(content);
+                    sw.Flush();
+                }
                 json.success = true;
                 json.message = "文件保存成功";
             }
@@ -252,7 +253,7 @@ namespace PELTAVEX.Helpers.Files
                 if (File.Exists(filePath))//这是文件则移动文件,相当于重命名
                 {
                     FileInfo dirInfo = new FileInfo(filePath);
-                    string filePath2 = filePath.Replace(dirInfo.Name, newName);
+                    string filePath2 = Path.Combine(dirInfo.DirectoryName, newName);
                     if (!newName.Contains("."))
                     {
                         filePath2 += dirInfo.Extension;
@@ -277,7 +278,7 @@ namespace PELTAVEX.Helpers.Files
                 else if (Directory.Exists(filePath))//如果是目录,则移动目录,相当于重命名
                 {
                     DirectoryInfo dirInfo = new DirectoryInfo(filePath);
-                    string filePath2 = filePath.Replace(dirInfo.Name, newName);
+                    string filePath2 = Path.Combine(dirInfo.Parent.FullName, newName);
 
                     if (!IsWithinFolder(Path.GetDirectoryName(dirInfo.FullName), filePath2))
                     {
@@ -539,6 +540,10 @@ namespace PELTAVEX.Helpers.Files
                     {
                         deletedDirectories.Add(di.FullName);
                     }
+                    else
+                    {
+                        deletable = false;
+                    }
                 }
                 else {
                     deletable = false;
@@ -675,6 +680,7 @@ namespace PELTAVEX.Helpers.Files
                 dest = dest + Path.DirectorySeparatorChar;
             }
 
+            if (IsWithinFolder(source, dest)) throw new IOException(string.Format("不能把文件夹{0}拷贝到它自己里面", source));
             if (!Directory.Exists(dest)) Directory.CreateDirectory(dest);
 
             
@@ -704,6 +710,7 @@ namespace PELTAVEX.Helpers.Files
         public static void CopyFile(string source, string dest, bool overwrite = true)
         {
             FileInfo fileInfo = new FileInfo(source);
+            if (string.Equals(fileInfo.FullName, Path.GetFullPath(Path.Combine(dest, fileInfo.Name)), StringComparison.OrdinalIgnoreCase)) throw new IOException(string.Format("不能把文件{0}拷贝到它自己", source));
             System.IO.File.Copy(fileInfo.FullName, Path.Combine(dest, fileInfo.Name),overwrite);
         }
 
@@ -724,7 +731,7 @@ namespace PELTAVEX.Helpers.Files
             catch (Exception ex)
             {
                 json.success = false;
-                json.message = string.Format("文件[{0}]属性设置失败", ex.Message);
+                json.message = string.Format("文件[{0}]属性设置失败：{1}", path, ex.Message);
             }
             return json;
         }
@@ -761,7 +768,7 @@ namespace PELTAVEX.Helpers.Files
             catch (Exception ex)
             {
                 json.success = false;
-                json.message = string.Format("文件夹[{0}]属性设置失败", ex.Message);
+                json.message = string.Format("文件夹[{0}]属性设置失败：{1}", path, ex.Message);
             }
             return json;
         }

@@ -131,7 +131,9 @@ namespace PELTAVEX.Helpers.Files
                         System.IO.File.Delete(oldConfig);
                     }
                     string configFile = System.IO.Path.Combine(dest, "web.config.txt");
-                    rlt.message += UpdateWebConfig(configFile, connectionString).message;
+                    JsonResponse configResult = UpdateWebConfig(configFile, connectionString);
+                    rlt.message += configResult.message;
+                    rlt.success = configResult.success;
                 }
                 //还原BIN目录（新安装的文件夹还没有bin）
                 System.IO.Directory.CreateDirectory(System.IO.Path.Combine(dest, "bin"));
@@ -148,9 +150,11 @@ namespace PELTAVEX.Helpers.Files
             else
             {
                 FileHelper.DeleteFolderContents(dest, "", BaseHelper.INSTALL_EXCEPTIONS);
-                // On a failed unpack the folder is cleared again and the backup zip is extracted,
-                // which restores web.zip rather than the site files directly.
+                // On a failed unpack the folder is cleared again and the backup zip is extracted;
+                // it holds web.zip, which holds the site files.
                 ZipHelper.UnzipFile(backupName, dest, true);
+                ZipHelper.UnzipFile(System.IO.Path.Combine(dest, "web.zip"), dest, true);
+                System.IO.File.Delete(System.IO.Path.Combine(dest, "web.zip"));
             }
             return rlt;
         }
@@ -221,7 +225,10 @@ namespace PELTAVEX.Helpers.Files
                     // web.config.txt in place.
                     FileHelper.Rename(configFile, "web.config");
                 }
-                // Reports success even when configFile is missing and nothing was changed.
+                else
+                {
+                    throw new System.IO.FileNotFoundException(string.Format("{0}不存在", configFile));
+                }
                 r.success = true;
                 r.message = "<p>web.config文件更新成功</p>";
             }

@@ -141,8 +141,6 @@ namespace PELTAVEX.Helpers.Files
                     Directory.CreateDirectory(dest);
                 }
                 rlt = ZipHelper.UnzipFile(file, dest, true);
-                // Success is forced true, hiding any failure reported by UnzipFile.
-                rlt.success = true;
             }
             return rlt;
         }

@@ -39,9 +39,8 @@ namespace PELTAVEX.Helpers.Files
         /// <returns></returns>
         public bool ValidateDirectoryName(string name)
         {
-            // Only checks for invalid path characters; separators pass, so a nested path is
-            // accepted.
-            return name.IndexOfAny(Path.GetInvalidPathChars()) == -1;
+            // A single name: no invalid characters, no separators, not "." or "..".
+            return name.IndexOfAny(Path.GetInvalidFileNameChars()) == -1 && name.IndexOfAny(new[] { '/', '\\' }) == -1 && name != "." && name != "..";
         }
         /// <summary>
         /// 验证文件名称
@@ -196,7 +195,7 @@ namespace PELTAVEX.Helpers.Files
         {
             FileInfo[] files = dir.GetFiles();
             List<FolderFile> folderFiles = new List<FolderFile>();
-            // Matching is case-sensitive against the lowercase list, so ".PNG" is excluded.
+            // The extension is lower-cased before matching the lowercase list, so ".PNG" is kept.
             if (fileTypeExtension.Keys.Contains(type))
             {
                 string[] exs = fileTypeExtension[type];
@@ -211,7 +210,7 @@ namespace PELTAVEX.Helpers.Files
                     f.Extension = file.Extension;
                     f.LastModified = file.LastWriteTime;//文件最新修改时间 
                     f.Created=  file.CreationTime;//文件创建时间
-                    if (exs.Contains(f.Extension))
+                    if (exs.Contains(f.Extension.ToLower()))
                     {
                         folderFiles.Add(f);
                     }

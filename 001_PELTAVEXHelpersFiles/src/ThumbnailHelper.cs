@@ -34,20 +34,23 @@ namespace PELTAVEX.Helpers.Files
                     {
                         // String.Contains tests for a substring, so an empty extension matches
                         // here and the thumbnail goes down the JPEG branch.
-                        if (".jpg,.jpeg,.bmp,.gif".Contains(thumbFileInfo.Extension))
+                        string extension = thumbFileInfo.Extension.ToLower();
+                        if (".jpg,.jpeg,.bmp,.gif".Contains(extension))
                         {
-                            // The source image from FromFile is not disposed here, so the original
-                            // file may stay open; the JPEG branch pads with white, the PNG branch
-                            // with transparency.
-                            Image thumb = ImageHelper.ResizeImage(Image.FromFile(file.Path), ThumbWidth, ThumbHeight, Color.White, ResizeStyle.AutoCrop, true);
-                            ImageHelper.SaveJpeg(thumbFile, thumb, ThumbQuality);
-                            thumb.Dispose();
+                            // The JPEG branch pads with white, the PNG branch with transparency.
+                            using (Image source = Image.FromFile(file.Path))
+                            using (Image thumb = ImageHelper.ResizeImage(source, ThumbWidth, ThumbHeight, Color.White, ResizeStyle.AutoCrop, true))
+                            {
+                                ImageHelper.SaveJpeg(thumbFile, thumb, ThumbQuality);
+                            }
                         }
-                        else if (".png".Contains(thumbFileInfo.Extension))
+                        else if (".png".Contains(extension))
                         {
-                            Image thumb = ImageHelper.ResizeImage(Image.FromFile(file.Path), ThumbWidth, ThumbHeight, Color.Transparent, ResizeStyle.AutoCrop, true);
-                            ImageHelper.SavePng(thumbFile, thumb, ThumbCompressionLevel, ThumbColorDepth);
-                            thumb.Dispose();
+                            using (Image source = Image.FromFile(file.Path))
+                            using (Image thumb = ImageHelper.ResizeImage(source, ThumbWidth, ThumbHeight, Color.Transparent, ResizeStyle.AutoCrop, true))
+                            {
+                                ImageHelper.SavePng(thumbFile, thumb, ThumbCompressionLevel, ThumbColorDepth);
+                            }
                         }
                     }
                 }catch(Exception){}

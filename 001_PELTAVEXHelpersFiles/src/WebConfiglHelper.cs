@@ -49,6 +49,7 @@ namespace PELTAVEX.Helpers.Files
 
         private const string systemNetNode = "system.net";
         private const string httpRuntimeNode = "httpRuntime";
+        private const string enableAttr = "enable";
 
         #endregion
 
@@ -309,15 +310,14 @@ namespace PELTAVEX.Helpers.Files
             get
             {
                 bool flag;
-                // This reads and writes the enabled attribute of httpRuntime. When the attribute
-                // is missing or not parseable, TryParse leaves false, so the property reads as
-                // false.
-                bool.TryParse(GetAttributeValue(enabledAttr, GetHttpRuntimeNode()), out flag);
-                return flag;
+                // This reads and writes the enable attribute of httpRuntime, which is the opposite
+                // of offline. When the attribute is missing or not parseable, the application is
+                // enabled, so the property reads as false.
+                return bool.TryParse(GetAttributeValue(enableAttr, GetHttpRuntimeNode()), out flag) && !flag;
             }
             // bool.ToString gives "True" or "False" with a capital letter here. The other boolean
             // setters lower-case the value.
-            set { SetAttributeValue(enabledAttr, value.ToString(), this.GetHttpRuntimeNode()); }
+            set { SetAttributeValue(enableAttr, (!value).ToString(), this.GetHttpRuntimeNode()); }
         }
 
         #endregion
@@ -413,7 +413,7 @@ namespace PELTAVEX.Helpers.Files
         /// <summary>
         /// 修改指定的连接字符串
         /// </summary>
-        public void SetConnectionString(string oldName, string newName, string connStr, string providerName = DefProviderName)
+        public void SetConnectionString(string oldName, string newName, string connStr, string providerName = null)
         {
             if (string.IsNullOrEmpty(oldName)) throw new ArgumentException(errStringNotEmptyOrNULL, "oldName");
 
@@ -438,9 +438,7 @@ namespace PELTAVEX.Helpers.Files
                 node.SelectSingleNode(attr + connStrAttr).Value = connStr;
             }
 
-            // providerName defaults to the SqlClient name rather than null, so a call that leaves
-            // it out still overwrites the stored provider. Pass null or an empty string to keep
-            // it.
+            // providerName defaults to null, so a call that leaves it out keeps the stored provider.
             if (!string.IsNullOrEmpty(providerName))
             {
                 node.SelectSingleNode(attr + providerNameAttr).Value = providerName;
@@ -740,8 +738,7 @@ namespace PELTAVEX.Helpers.Files
         /// </summary>
         public XmlNode GetFormsNode()
         {
-            // The forms element is looked up directly under system.web, not under authentication.
-            return GetElement(formsNode, GetSystemWebNode());
+            return GetElement(formsNode, GetAuthenticationNode());
         }
 
         /// <summary>
@@ -960,15 +957,14 @@ namespace PELTAVEX.Helpers.Files
             XmlNode parentNode = GetMembershipProvidersNode();
             XmlElement added = doc.CreateElement(addNode);
 
-            // The element is attached first. SetAttributeValue then creates each attribute through
-            // GetAttribute whatever the AutoAddNode setting is, because the attribute was never
-            // found on the empty element; if AutoAddNode is false it returns null and this throws.
+            // The element is attached first. Its attributes are set on the element itself, so they
+            // are created whatever the AutoAddNode setting is.
             parentNode.AppendChild(added);
 
-            SetAttributeValue(nameAttr, name, added);
-            SetAttributeValue(connStrNameAttr, connStrName, added);
-            SetAttributeValue(typeAttr, type, added);
-            SetAttributeValue(appNameAttr, appName, added);
+            added.SetAttribute(nameAttr, name);
+            added.SetAttribute(connStrNameAttr, connStrName);
+            added.SetAttribute(typeAttr, type);
+            added.SetAttribute(appNameAttr, appName);
         }
 
         /// <summary>
@@ -979,7 +975,7 @@ namespace PELTAVEX.Helpers.Files
         /// <param name="connStrName">新的连接字符串配置名称，传递 NULL 或 空字符串 忽略修改此项</param>
         /// <param name="type">类</param>
         /// <param name="appName">程序路径</param>
-        public void SetMembershipProvider(string oldName, string newName, string connStrName, string type = mbsp_defProviderType, string appName = curr)
+        public void SetMembershipProvider(string oldName, string newName, string connStrName, string type = null, string appName = null)
         {
             if (string.IsNullOrEmpty(oldName)) throw new ArgumentException(errStringNotEmptyOrNULL, "oldName");
 
@@ -999,8 +995,7 @@ namespace PELTAVEX.Helpers.Files
                 SetAttributeValue(connStrNameAttr, connStrName, node);
             }
 
-            // type and appName have non-null defaults, so leaving them out resets them to the SQL
-            // provider type and "/". Only an explicit null or empty string keeps the stored value.
+            // type and appName default to null, so leaving them out keeps the stored values.
             if (!string.IsNullOrEmpty(type))
             {
                 SetAttributeValue(typeAttr, type, node);
@@ -1115,10 +1110,10 @@ namespace PELTAVEX.Helpers.Files
 
             parentNode.AppendChild(added);
 
-            SetAttributeValue(nameAttr, name, added);
-            SetAttributeValue(connStrNameAttr, connStrName, added);
-            SetAttributeValue(typeAttr, type, added);
-            SetAttributeValue(appNameAttr, appName, added);
+            added.SetAttribute(nameAttr, name);
+            added.SetAttribute(connStrNameAttr, connStrName);
+            added.SetAttribute(typeAttr, type);
+            added.SetAttribute(appNameAttr, appName);
         }
 
         /// <summary>
@@ -1129,7 +1124,7 @@ namespace PELTAVEX.Helpers.Files
         /// <param name="connStrName">新的连接字符串配置名称，传递 NULL 或 空字符串 忽略修改此项</param>
         /// <param name="type">类</param>
         /// <param name="appName">程序路径</param>
-        public void SetProfileProvider(string oldName, string newName, string connStrName, string type = p_defProviderType, string appName = curr)
+        public void SetProfileProvider(string oldName, string newName, string connStrName, string type = null, string appName = null)
         {
             if (string.IsNullOrEmpty(oldName)) throw new ArgumentException(errStringNotEmptyOrNULL, "oldName");
 
@@ -1149,8 +1144,7 @@ namespace PELTAVEX.Helpers.Files
                 SetAttributeValue(connStrNameAttr, connStrName, node);
             }
 
-            // As in the membership version, the default arguments overwrite type and
-            // applicationName unless null or an empty string is passed.
+            // As in the membership version, leaving out type or applicationName keeps it.
             if (!string.IsNullOrEmpty(type))
             {
                 SetAttributeValue(typeAttr, type, node);
@@ -1261,10 +1255,10 @@ namespace PELTAVEX.Helpers.Files
 
             parentNode.AppendChild(added);
 
-            SetAttributeValue(nameAttr, name, added);
-            SetAttributeValue(connStrNameAttr, connStrName, added);
-            SetAttributeValue(typeAttr, type, added);
-            SetAttributeValue(appNameAttr, appName, added);
+            added.SetAttribute(nameAttr, name);
+            added.SetAttribute(connStrNameAttr, connStrName);
+            added.SetAttribute(typeAttr, type);
+            added.SetAttribute(appNameAttr, appName);
         }
 
         /// <summary>
@@ -1275,7 +1269,7 @@ namespace PELTAVEX.Helpers.Files
         /// <param name="connStrName">新的连接字符串配置名称，传递 NULL 或 空字符串 忽略修改此项</param>
         /// <param name="type">类</param>
         /// <param name="appName">程序路径</param>
-        public void SetRoleManagerProvider(string oldName, string newName, string connStrName, string type = rm_defProviderType, string appName = curr)
+        public void SetRoleManagerProvider(string oldName, string newName, string connStrName, string type = null, string appName = null)
         {
             if (string.IsNullOrEmpty(oldName)) throw new ArgumentException(errStringNotEmptyOrNULL, "oldName");
 
@@ -1295,8 +1289,7 @@ namespace PELTAVEX.Helpers.Files
                 SetAttributeValue(connStrNameAttr, connStrName, node);
             }
 
-            // As in the membership version, the default arguments overwrite type and
-            // applicationName unless null or an empty string is passed.
+            // As in the membership version, leaving out type or applicationName keeps it.
             if (!string.IsNullOrEmpty(type))
             {
                 SetAttributeValue(typeAttr, type, node);

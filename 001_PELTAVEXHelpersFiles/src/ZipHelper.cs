@@ -173,13 +173,13 @@ namespace PELTAVEX.Helpers.Files
 
             using (ZipFile zip = ZipFile.Read(file))
             {
-                zipInfo += string.Format("<h1>Zipfile: {0}</h1>", zip.Name);
-                if(zip.Comment != null && zip.Comment != "") zipInfo += string.Format("<p>Comment: {0}</p>", zip.Comment);
+                zipInfo += string.Format("<h1>Zipfile: {0}</h1>", System.Net.WebUtility.HtmlEncode(zip.Name));
+                if(zip.Comment != null && zip.Comment != "") zipInfo += string.Format("<p>Comment: {0}</p>", System.Net.WebUtility.HtmlEncode(zip.Comment));
                 zipInfo += string.Format("<table><thead><tr><th>{0}</th><th>{1}</th><th>{2}</th><th>{3}</th><th>{4}</th><th>{5}</th></tr></thead>", "Filename", "Modified", "Size", "Ratio", "Packed", "pw?");
                 zipInfo += "<tbody>";
                 foreach (ZipEntry e in zip)
                 {
-                    zipInfo += string.Format("<tr><td>{0}</td><td>{1}</td><td>{2}</td><td>{3}</td><td>{4}</td><td>{5}</td></tr>", e.FileName, e.LastModified.ToString("yyyy-MM-dd HH:mm:ss"), e.UncompressedSize, e.CompressionRatio, e.CompressedSize, (e.UsesEncryption) ? "Y" : "N");
+                    zipInfo += string.Format("<tr><td>{0}</td><td>{1}</td><td>{2}</td><td>{3}</td><td>{4}</td><td>{5}</td></tr>", System.Net.WebUtility.HtmlEncode(e.FileName), e.LastModified.ToString("yyyy-MM-dd HH:mm:ss"), e.UncompressedSize, e.CompressionRatio, e.CompressedSize, (e.UsesEncryption) ? "Y" : "N");
                 }
                 zipInfo += "</tbody>";
                 zipInfo += "</table>";

@@ -30,8 +30,8 @@ namespace PELTAVEX.Web.FileExplorer
                             string line = sr.ReadLine();
                             try
                             {
-                                string[] cache = line.Split("=>".ToCharArray());
-                                langList.Add(cache[0], cache[2]);
+                                string[] cache = line.Split(new string[] { "=>" }, 2, StringSplitOptions.None);
+                                langList.Add(cache[0], cache[1]);
                             }
                             catch (Exception) { }
 

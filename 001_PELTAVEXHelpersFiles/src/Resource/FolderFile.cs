@@ -20,8 +20,8 @@ namespace PELTAVEX.Helpers.Files.Resource
             {
                 System.IO.FileInfo fInfo = new System.IO.FileInfo(path);
                 this.Path = path;
-                // With an empty basePath, RelativePath and WebPath stay null, and the image branch
-                // below would then throw on RelativePath.Replace.
+                // With an empty basePath, RelativePath and WebPath stay null, and an image gets
+                // the image icon below instead of a thumbnail name.
                 if (basePath.Length > 0)
                 {
                     // Replace swaps every occurrence of basePath, not just the prefix; e.g.
@@ -40,7 +40,7 @@ namespace PELTAVEX.Helpers.Files.Resource
 
                 // Type is computed from Extension, so Extension must be assigned before this
                 // check.
-                if (this.Type == "image")
+                if (this.Type == "image" && this.RelativePath != null)
                 {
                     // Image thumbnails are named by flattening the relative path: "~/img/a.png"
                     // becomes "img_a.png".
@@ -85,9 +85,10 @@ namespace PELTAVEX.Helpers.Files.Resource
         public string Type {
             get {
                 // A trailing comma is appended so the substring test matches a whole extension;
-                // ".jp," is not found in ".jpg,". The test is case-sensitive, so ".JPG" falls to
-                // "file", and an empty extension gives "," which matches no list.
-                string e = this.Extension + ",";
+                // ".jp," is not found in ".jpg,". The extension is lower-cased, so ".JPG" is an
+                // image; a file without extension is a plain "file".
+                if (string.IsNullOrEmpty(this.Extension)) return "file";
+                string e = this.Extension.ToLower() + ",";
                 if (".bmp,.gif,.jpg,.jpeg,.png,".Contains(e))
                 {
                     return "image";

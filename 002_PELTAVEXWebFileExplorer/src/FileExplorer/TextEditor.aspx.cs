@@ -21,7 +21,7 @@ namespace PELTAVEX.Web.FileExplorer.FileExplorer
                 FileExplorerConfig config = new FileExplorerConfig(Server);
                 if (!string.IsNullOrEmpty(basePath))
                 {
-                    litScript.Text += string.Format("var ori_path = \"{0}\";", path);
+                    litScript.Text += string.Format("var ori_path = \"{0}\";", HttpUtility.JavaScriptStringEncode(path));
                     if (!path.StartsWith("http"))
                     {
                         path = Path.Combine(basePath, path);
@@ -35,9 +35,9 @@ namespace PELTAVEX.Web.FileExplorer.FileExplorer
 
                 litScript.Text += string.Format("var syntax = '{0}';\n", GetFileSyntax(realPath));
                 litScript.Text += string.Format("var base_url = \"{0}\";", VirtualPathUtility.ToAbsolute(rootPath));
-                litScript.Text += string.Format("var file_path = \"{0}\";", path);
+                litScript.Text += string.Format("var file_path = \"{0}\";", HttpUtility.JavaScriptStringEncode(path));
 
-                if (File.Exists(realPath))
+                if (File.Exists(realPath) && WebServices.Upload.IsInsideFolder(Path.GetFullPath(realPath), Server.MapPath(config.BasePath)) && new WebServices.FileService().Allowed(path, "r"))
                 {
                     tbEditor.Text = FileHelper.ReadTextFile(realPath);
                 }
@@ -57,31 +57,32 @@ namespace PELTAVEX.Web.FileExplorer.FileExplorer
         private string GetFileSyntax(string path)
         {
             FileInfo info = new FileInfo(path);
-            if (".xml,.config".Contains(info.Extension))
+            string extension = "," + info.Extension + ",";
+            if (",.xml,.config,".Contains(extension))
             {
                 return "xml";
             }
-            else if (".html,.htm,.htmlx,.asp,.aspx".Contains(info.Extension))
+            else if (",.html,.htm,.htmlx,.asp,.aspx,".Contains(extension))
             {
                 return "html";
             }
-            else if (".js".Contains(info.Extension))
+            else if (",.js,".Contains(extension))
             {
                 return "js";
             }
-            else if (".css".Contains(info.Extension))
+            else if (",.css,".Contains(extension))
             {
                 return "css";
             }
-            else if (".php".Contains(info.Extension))
+            else if (",.php,".Contains(extension))
             {
                 return "php";
             }
-            else if (".vb,.cs".Contains(info.Extension))
+            else if (",.vb,.cs,".Contains(extension))
             {
                 return "vb";
             }
-            else if (".sql".Contains(info.Extension))
+            else if (",.sql,".Contains(extension))
             {
                 return "sql";
             }

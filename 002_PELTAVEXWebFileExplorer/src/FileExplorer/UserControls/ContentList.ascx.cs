@@ -41,7 +41,7 @@ namespace PELTAVEX.Web.FileExplorer.FileExplorer.UserControls
 
                 string fsize = FileHelper.SizeToString(tfile.Length);
 
-                html += string.Format("<tr><td><input class='fe-select-path' type='checkbox' value='{0}'/></td><td><a href='javascript:void(0)' class='file {2} cmd-loadinfo' rel='{0}'>{1}</a></td><td>{2}</td><td>{3}</td><td>{4}</td><td>{5}</td></tr>",
+                html += string.Format("<tr><td><input class='fe-select-path' type='checkbox' value='{0}'/></td><td><a href='javascript:void(0)' class='file {4} cmd-loadinfo' rel='{0}'>{1}</a></td><td>{2}</td><td>{3}</td><td>{4}</td><td>{5}</td></tr>",
                     relativePath + tfile.Name, tfile.Name, fsize, tfile.LastWriteTime, extension, tfile.GetAccessControl().ToString());
             }
 

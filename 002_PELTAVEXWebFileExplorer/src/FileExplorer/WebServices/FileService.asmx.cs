@@ -23,6 +23,7 @@ namespace PELTAVEX.Web.FileExplorer.FileExplorer.WebServices
     [System.Web.Script.Services.ScriptService]
     public class FileService : System.Web.Services.WebService
     {
+        private const string ProtectedMessage = "所选的文件和文件夹被保护，您无法访问这些文件或文件夹";
         private FileExplorerConfig config;
         private LanguageDictionary dictionary;
 
@@ -66,6 +67,7 @@ namespace PELTAVEX.Web.FileExplorer.FileExplorer.WebServices
         public FolderFile GetFileInfo(string path)
         {
             path = path.Replace("~", config.BasePath);
+            if (!this.Allowed(path, "r")) throw new UnauthorizedAccessException(ProtectedMessage);
             string mapPath = Server.MapPath(path);
             FolderFile fileInfo = new FolderFile(mapPath, GetBasePath());
             return fileInfo;
@@ -76,6 +78,7 @@ namespace PELTAVEX.Web.FileExplorer.FileExplorer.WebServices
         public Folder GetFolderInfo(string path)
         {
             path = path.Replace("~", config.BasePath);
+            if (!this.Allowed(path, "r")) throw new UnauthorizedAccessException(ProtectedMessage);
             string mapPath = Server.MapPath(path);
             Folder folderInfo = new Folder(mapPath, GetBasePath(), config.Language);
             folderInfo.Size = FileHelper.GetDirectorySize(mapPath);
@@ -87,6 +90,7 @@ namespace PELTAVEX.Web.FileExplorer.FileExplorer.WebServices
         public Folder GetFolder(string path)
         {
             path = path.Replace("~/", config.BasePath);
+            if (!this.Allowed(path, "r")) throw new UnauthorizedAccessException(ProtectedMessage);
             string mapPath = Server.MapPath(path);
             Folder folderInfo = new Folder(mapPath, GetBasePath(), config.Language);
 
@@ -137,20 +141,21 @@ namespace PELTAVEX.Web.FileExplorer.FileExplorer.WebServices
 
         public bool Allowed(string relativePath, string type)
         {
-            relativePath = relativePath.Trim();
+            // 规范化为应用内的虚拟路径（“..”越过根目录时抛出异常）；被保护路径之下的路径同样被保护
+            relativePath = VirtualPathUtility.ToAppRelative(relativePath.Trim().Replace('\\', '/')).TrimEnd('/');
 
             IEnumerable<ProtectedPath> protectPaths;
             if (type == "r")
             {
-                protectPaths = config.ProtectedPaths.Where(p => (p.RelativePath == relativePath && p.AllowRead == false));
+                protectPaths = config.ProtectedPaths.Where(p => (Covers(p.RelativePath, relativePath) && p.AllowRead == false));
             }
             else if (type == "w")
             {
-                protectPaths = config.ProtectedPaths.Where(p => (p.RelativePath == relativePath && p.AllowWrite == false));
+                protectPaths = config.ProtectedPaths.Where(p => (Covers(p.RelativePath, relativePath) && p.AllowWrite == false));
             }
             else
             {
-                protectPaths = config.ProtectedPaths.Where(p => (p.RelativePath == relativePath && p.AllowDelete == false));
+                protectPaths = config.ProtectedPaths.Where(p => (Covers(p.RelativePath, relativePath) && p.AllowDelete == false));
             }
             if (protectPaths.Count() > 0)
             {
@@ -172,13 +177,24 @@ namespace PELTAVEX.Web.FileExplorer.FileExplorer.WebServices
             }
         }
 
+        private static bool Covers(string protectedPath, string relativePath)
+        {
+            return relativePath.Equals(protectedPath, StringComparison.OrdinalIgnoreCase) || relativePath.StartsWith(protectedPath + "/", StringComparison.OrdinalIgnoreCase);
+        }
+
+        private bool AllAllowed(string paths, string type)
+        {
+            return paths.Split(",".ToCharArray(), StringSplitOptions.RemoveEmptyEntries).All(p => this.Allowed(p, type));
+        }
+
         [WebMethod]
         [ScriptMethod(ResponseFormat = ResponseFormat.Json)]
         public List<Folder> GetFolders(string path)
         {
             path = path.Replace("~", config.BasePath);
+            if (!this.Allowed(path, "r")) throw new UnauthorizedAccessException(ProtectedMessage);
             string mapPath = Server.MapPath(path);
-            return FileHelper.GetFolderList(mapPath, GetBasePath());
+            return FileHelper.GetFolderList(mapPath, GetBasePath()).Where(f => this.Allowed(f.RelativePath, "r")).ToList();
         }
 
         [WebMethod]
@@ -186,8 +202,9 @@ namespace PELTAVEX.Web.FileExplorer.FileExplorer.WebServices
         public List<FolderFile> GetFiles(string path)
         {
             path = path.Replace("~", config.BasePath);
+            if (!this.Allowed(path, "r")) throw new UnauthorizedAccessException(ProtectedMessage);
             string mapPath = Server.MapPath(path);
-            return FileHelper.GetFileList(mapPath, GetBasePath(), "");
+            return FileHelper.GetFileList(mapPath, GetBasePath(), "").Where(f => this.Allowed(f.RelativePath, "r")).ToList();
         }
 
         [WebMethod]
@@ -246,6 +263,10 @@ namespace PELTAVEX.Web.FileExplorer.FileExplorer.WebServices
         [ScriptMethod(ResponseFormat = ResponseFormat.Json)]
         public JsonResponse Cut(string paths, string newPath)
         {
+            if (!AllAllowed(paths, "x") || !this.Allowed(newPath, "w"))
+            {
+                return new JsonResponse { success = false, message = ProtectedMessage };
+            }
             paths = paths.Replace("~/", GetBasePath());
             newPath = newPath.Replace("~", config.BasePath);
             newPath = Server.MapPath(newPath);
@@ -257,6 +278,10 @@ namespace PELTAVEX.Web.FileExplorer.FileExplorer.WebServices
         [ScriptMethod(ResponseFormat = ResponseFormat.Json)]
         public JsonResponse Copy(string paths, string newPath)
         {
+            if (!AllAllowed(paths, "r") || !this.Allowed(newPath, "w"))
+            {
+                return new JsonResponse { success = false, message = ProtectedMessage };
+            }
             paths = paths.Replace("~/", GetBasePath());
             newPath = newPath.Replace("~", config.BasePath);
             newPath = Server.MapPath(newPath);
@@ -268,6 +293,10 @@ namespace PELTAVEX.Web.FileExplorer.FileExplorer.WebServices
         [ScriptMethod(ResponseFormat = ResponseFormat.Json)]
         public JsonResponse Compress(string paths, string dest, string zipName)
         {
+            if (!AllAllowed(paths, "r") || !this.Allowed(System.IO.Path.Combine(dest, zipName), "w"))
+            {
+                return new JsonResponse { success = false, message = ProtectedMessage };
+            }
             paths = paths.Replace("~/", GetBasePath());
             dest = dest.Replace("~/", config.BasePath);
             string archiveName = Server.MapPath(System.IO.Path.Combine(dest, zipName));
@@ -280,6 +309,10 @@ namespace PELTAVEX.Web.FileExplorer.FileExplorer.WebServices
         [ScriptMethod(ResponseFormat = ResponseFormat.Json)]
         public JsonResponse Extract(string path, string dest, bool overwrite = true)
         {
+            if (!this.Allowed(path, "r") || !this.Allowed(dest, "w"))
+            {
+                return new JsonResponse { success = false, message = ProtectedMessage };
+            }
             path = path.Replace("~/", config.BasePath);
             dest = dest.Replace("~/", config.BasePath);
             //解压缩至dest
@@ -293,6 +326,10 @@ namespace PELTAVEX.Web.FileExplorer.FileExplorer.WebServices
         [ScriptMethod(ResponseFormat = ResponseFormat.Json)]
         public JsonResponse DownloadFiles(string paths)
         {
+            if (!AllAllowed(paths, "r"))
+            {
+                return new JsonResponse { success = false, message = ProtectedMessage };
+            }
             if (!paths.Contains(",") && paths.Contains("."))
             {
                 JsonResponse response = new JsonResponse();

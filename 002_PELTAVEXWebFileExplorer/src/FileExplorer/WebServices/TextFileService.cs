@@ -31,6 +31,10 @@ namespace PELTAVEX.Web.FileExplorer.FileExplorer.WebServices
         {
             path = path.Replace("~/", config.BasePath);
             string realPath = Server.MapPath(path);
+            if (!Upload.IsInsideFolder(System.IO.Path.GetFullPath(realPath), Server.MapPath(config.BasePath)) || !new FileService().Allowed(path, "r"))
+            {
+                throw new UnauthorizedAccessException("文件被保护，您无法读取此文件");
+            }
             string content = FileHelper.ReadTextFile(realPath);
             return content;
         }
@@ -40,6 +44,10 @@ namespace PELTAVEX.Web.FileExplorer.FileExplorer.WebServices
         public JsonResponse SaveFile(string path, string content)
         {
             string contentUnescape = GlobalObject.unescape(content);
+            if (!Upload.IsInsideFolder(System.IO.Path.GetFullPath(Server.MapPath(path)), Server.MapPath(config.BasePath)) || !new FileService().Allowed(path, "w"))
+            {
+                return new JsonResponse { success = false, message = "文件被保护，您无法修改此文件" };
+            }
             path = Server.MapPath(path);
             return FileHelper.SaveTextFile(path, contentUnescape);
         }

@@ -29,7 +29,7 @@ namespace PELTAVEX.Web.FileExplorer.FileExplorer.WebServices
             {
                 FileExplorerConfig config = new FileExplorerConfig(context.Server);
                 //获取上传路径
-                string path = context.Request["path"].ToString();
+                string path = context.Request["path"] ?? "";
                 path = Microsoft.JScript.GlobalObject.decodeURI(path);
                 if (string.IsNullOrEmpty(path))
                 {
@@ -48,7 +48,7 @@ namespace PELTAVEX.Web.FileExplorer.FileExplorer.WebServices
                 //保存到磁盘
                 string save_UploadPath = context.Server.MapPath(path);
                 string save_FilePath = Path.GetFullPath(Path.Combine(save_UploadPath, fileName));
-                if (!IsInsideFolder(save_FilePath, context.Server.MapPath(config.BasePath)))
+                if (!IsInsideFolder(save_FilePath, context.Server.MapPath(config.BasePath)) || !new FileService().Allowed(path + "/" + fileName, "w"))
                 {
                     throw new UnauthorizedAccessException("上传路径无效");
                 }
@@ -77,7 +77,7 @@ namespace PELTAVEX.Web.FileExplorer.FileExplorer.WebServices
             }
         }
 
-        private static bool IsInsideFolder(string fullPath, string folder)
+        internal static bool IsInsideFolder(string fullPath, string folder)
         {
             string root = Path.GetFullPath(folder);
             if (!root.EndsWith(Path.DirectorySeparatorChar.ToString()))
