@@ -1,7 +1,9 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using PELTAVEX.Helpers.Base;
 using PELTAVEX.Helpers.Files;
+using PELTAVEX.Helpers.Files.Resource;
 using Xunit;
 
 namespace PELTAVEX.Tests
@@ -25,6 +27,12 @@ namespace PELTAVEX.Tests
                 Assert.True(File.Exists(t.Combine("bin/sub/more.dll")));
                 Assert.False(File.Exists(t.Combine("page.aspx")));
                 Assert.False(Directory.Exists(t.Combine("scripts")));
+
+                t.Write("data/deep/keep.txt");
+                t.Write("data/deep/drop.txt");
+                Assert.True(FileHelper.DeleteFolderContents(t.Path, "", "/data/deep/keep.txt").success);
+                Assert.True(File.Exists(t.Combine("data/deep/keep.txt")));
+                Assert.False(File.Exists(t.Combine("data/deep/drop.txt")));
             }
         }
 
@@ -38,10 +46,15 @@ namespace PELTAVEX.Tests
                 Assert.Equal("a-2.txt", FileHelper.FixFileName(t.Path, "a.txt"));
                 Assert.False(ResourceHelper.CreateTextFile(t.Path, "../out.txt", true).success);
                 Assert.False(ResourceHelper.CreateFolder(t.Path, "../out").success);
+                Assert.False(new ResourceHelper().ValidateDirectoryName("../out"));
+                Assert.True(new ResourceHelper().ValidateDirectoryName("out"));
                 Assert.True(ResourceHelper.CreateTextFile(t.Path, "c.txt", false, "hi").success);
                 Assert.False(ResourceHelper.Rename(t.Combine("c.txt"), "a.txt").success);
                 Assert.True(ResourceHelper.Rename(t.Combine("c.txt"), "d").success);
                 Assert.Equal("hi", File.ReadAllText(t.Combine("d.txt")).Trim());
+                t.Write("ab/b/x.txt");
+                Assert.True(ResourceHelper.Rename(t.Combine("ab/b"), "c").success);
+                Assert.True(File.Exists(t.Combine("ab/c/x.txt")));
             }
         }
 
@@ -53,11 +66,29 @@ namespace PELTAVEX.Tests
                 var items = new List<string> { t.Write("f.txt"), Path.GetDirectoryName(t.Write("d/sub/g.txt")) };
                 Directory.CreateDirectory(t.Combine("copy"));
                 Directory.CreateDirectory(t.Combine("moved"));
+                Assert.False(ResourceHelper.Relocate(new List<string> { items[0], t.Combine("d") }, t.Path, false).success);
+                Assert.Equal("x", File.ReadAllText(items[0]));
+                Assert.Equal("x", File.ReadAllText(t.Combine("d/sub/g.txt")));
                 Assert.True(ResourceHelper.Relocate(items, t.Combine("copy"), false).success);
                 Assert.True(File.Exists(t.Combine("copy/f.txt")) && File.Exists(t.Combine("copy/sub/g.txt")) && File.Exists(items[0]));
                 Assert.True(ResourceHelper.Relocate(items, t.Combine("moved"), true).success);
                 Assert.True(File.Exists(t.Combine("moved/f.txt")) && File.Exists(t.Combine("moved/sub/g.txt")));
                 Assert.False(File.Exists(items[0]) || Directory.Exists(items[1]));
+            }
+        }
+
+        [Fact]
+        public void FilesAreTypedByTheirExtension()
+        {
+            using (var t = new TempFolder())
+            {
+                t.Write("A.PNG");
+                t.Write("b.png");
+                t.Write("README");
+                Assert.Equal(new[] { "A.PNG", "b.png" }, ResourceHelper.GetFileList(new DirectoryInfo(t.Path), "/files", "image").Select(f => f.Name).OrderBy(n => n));
+                Assert.Equal("file", new FolderFile(t.Combine("README"), t.Path).Type);
+                Assert.Equal("image", new FolderFile(t.Combine("A.PNG"), t.Path).Type);
+                Assert.Equal("icons/image.png", new FolderFile(t.Combine("b.png"), "").ThumbnailName);
             }
         }
 

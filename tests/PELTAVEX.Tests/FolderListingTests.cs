@@ -42,6 +42,8 @@ namespace PELTAVEX.Tests
             Assert.Contains("~/list", root);
             Assert.DoesNotContain("~/bin", root);
             Assert.DoesNotContain("~/FileExplorer", root);
+            Assert.DoesNotContain("~/bin", ((IEnumerable)site.Files("GetFolders", new { path = "~/" })).Cast<dynamic>().Select(f => (string)f["RelativePath"]));
+            Assert.DoesNotContain("~/Web.config", ((IEnumerable)site.Files("GetFiles", new { path = "~/" })).Cast<dynamic>().Select(f => (string)f["RelativePath"]));
         }
 
         [Fact]

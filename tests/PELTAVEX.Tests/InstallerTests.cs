@@ -66,6 +66,13 @@ namespace PELTAVEX.Tests
                 Assert.Equal("Data Source=db", config.GetConnectionStringNode("CMSConnectionString").Attributes["connectionString"].Value);
                 Assert.Equal("On", config.CustomErrorMode);
                 Assert.False(config.Debug);
+
+                t.Write("bare/page.aspx", "bare");
+                ZipHelper.GenerateZipFile(new List<string> { t.Combine("bare") }, t.Combine("bare.zip"), "", false);
+                Assert.False(InstallHelper.InstallSystemFiles(t.Combine("bare.zip"), dest, t.Combine("backup"), "Data Source=db").success);
+                Assert.False(InstallHelper.InstallSystemFiles(t.Write("broken.zip", "not a zip"), dest, t.Combine("backup"), "").success);
+                Assert.Equal("bare", File.ReadAllText(t.Combine("dest/page.aspx")));
+                Assert.False(File.Exists(t.Combine("dest/web.zip")));
             }
         }
 
@@ -107,6 +114,13 @@ namespace PELTAVEX.Tests
                 c.AddCustomError("404", "/nf.aspx");
                 c.SetCustomError("404", null, "/missing.aspx");
                 c.AddMembershipProvider("M", "A2");
+                c.AddMembershipProvider("N", "A2", "Custom.Provider", "/app");
+                c.SetMembershipProvider("N", "N2", null);
+                c.AutoAddNode = false;
+                c.AddMembershipProvider("O", "A2");
+                c.AutoAddNode = true;
+                c.OffLine = true;
+                c.LoginUrl = "/login.aspx";
                 Assert.Throws<System.ArgumentException>(() => c.SmtpPort = 0);
                 c.SmtpPort = 2525;
                 c.Save(file);
@@ -114,10 +128,17 @@ namespace PELTAVEX.Tests
                 c = new WebConfiglHelper(file);
                 Assert.Equal(new[] { "A2" }, c.GetConnectionStrings());
                 Assert.Equal("a2", c.GetConnectionStringNode("A2").Attributes["connectionString"].Value);
+                Assert.Equal("p", c.GetConnectionStringNode("A2").Attributes["providerName"].Value);
                 Assert.Equal(new[] { "K2" }, c.GetAppSettings());
                 Assert.Equal("3", c.GetAppSettingNode("K2").Attributes["value"].Value);
                 Assert.Equal("/missing.aspx", c.GetCustomErrorNode("404").Attributes["redirect"].Value);
                 Assert.Equal("A2", c.GetMembershipProvider("M").Attributes["connectionStringName"].Value);
+                Assert.Equal("Custom.Provider", c.GetMembershipProvider("N2").Attributes["type"].Value);
+                Assert.Equal("/app", c.GetMembershipProvider("N2").Attributes["applicationName"].Value);
+                Assert.Equal("A2", c.GetMembershipProvider("O").Attributes["connectionStringName"].Value);
+                Assert.True(c.OffLine);
+                Assert.Equal("False", c.GetHttpRuntimeNode().Attributes["enable"].Value);
+                Assert.Equal("/login.aspx", c.GetAuthenticationNode().SelectSingleNode("forms/@loginUrl").Value);
                 Assert.Equal(2525, c.SmtpPort);
             }
         }

@@ -51,6 +51,12 @@ namespace PELTAVEX.Tests
             string missing = site.Get("/FileExplorer/TextEditor.aspx?Path=~/missing-" + name).Body;
             Assert.Contains("id=\"pnlNoFile\"", missing);
             Assert.DoesNotContain("<textarea", missing);
+
+            string quoted = site.Get("/FileExplorer/TextEditor.aspx?Path=~/a%22%3Balert(1)%3B%22.txt").Body;
+            Assert.Contains("var file_path = \"~/a\\\";alert(1);\\\".txt\";", quoted);
+            string config = site.Get("/FileExplorer/TextEditor.aspx?Path=Web.config&BasePath=~/").Body;
+            Assert.Contains("id=\"pnlNoFile\"", config);
+            Assert.DoesNotContain("<configuration>", config);
         }
     }
 }

@@ -52,11 +52,17 @@ namespace PELTAVEX.Tests
             Assert.True(site.Files("NewFile", new { path = "~/ops/", name = "c.txt" })["success"]);
             Assert.True(site.Files("Cut", new { paths = "~/ops/c.txt", newPath = "~/ops/to" })["success"]);
             Assert.True(!File.Exists(site.PathOf("ops/c.txt")) && File.Exists(site.PathOf("ops/to/c.txt")));
+            Assert.False(site.Files("Copy", new { paths = "~/Web.config", newPath = "~/ops/to" })["success"]);
+            Assert.False(File.Exists(site.PathOf("ops/to/Web.config")));
+            Assert.False(site.Files("Cut", new { paths = "~/ops/to/c.txt", newPath = "~/bin/" })["success"]);
+            Assert.True(File.Exists(site.PathOf("ops/to/c.txt")));
 
             Assert.True(site.Files("Compress", new { paths = "~/ops/to", dest = "~/ops/", zipName = "to.zip" })["success"]);
             Assert.True(site.Files("NewFolder", new { path = "~/ops/", name = "x" })["success"]);
             Assert.True(site.Files("Extract", new { path = "~/ops/to.zip", dest = "~/ops/x/" })["success"]);
             Assert.True(File.Exists(site.PathOf("ops/x/to/c.txt")));
+            Assert.False(site.Files("Extract", new { path = "~/ops/to.zip", dest = "~/bin/" })["success"]);
+            Assert.False(Directory.Exists(site.PathOf("bin/to")));
 
             Assert.Equal("/ops/b.txt", site.Files("DownloadFiles", new { paths = "~/ops/b.txt" })["message"]);
             dynamic download = site.Files("DownloadFiles", new { paths = "~/ops/b.txt,~/ops/to" });
@@ -65,6 +71,7 @@ namespace PELTAVEX.Tests
             using (ZipFile z = ZipFile.Read(zip))
                 Assert.Equal(new[] { "b.txt", "to/b.txt", "to/c.txt" }, z.Entries.Where(e => !e.IsDirectory).Select(e => e.FileName).OrderBy(n => n));
             Assert.Equal(200, site.Get((string)download["message"]).Status);
+            Assert.False(site.Files("DownloadFiles", new { paths = "~/ops/b.txt,~/Web.config" })["success"]);
 
             Assert.True(site.Files("Delete", new { paths = "~/ops/x,~/ops/b.txt", recursive = true })["success"]);
             Assert.False(Directory.Exists(site.PathOf("ops/x")) || File.Exists(site.PathOf("ops/b.txt")));
@@ -80,6 +87,12 @@ namespace PELTAVEX.Tests
             string escaped = "%u4E2D%u6587%20a+b%3D1%25";
             Assert.True(site.Call("TextFileService.asmx", "SaveFile", new { path = "~/note.txt", content = escaped })["success"]);
             Assert.Equal("中文 a+b=1%", site.Call("TextFileService.asmx", "GetFileContent", new { path = "~/note.txt" }));
+
+            Assert.False(site.Call("TextFileService.asmx", "SaveFile", new { path = "~/Web.config", content = "x" })["success"]);
+            Assert.Contains("<configuration>", File.ReadAllText(site.PathOf("Web.config")));
+            var read = site.Send("/FileExplorer/WebServices/TextFileService.asmx/GetFileContent", Encoding.UTF8.GetBytes("{\"path\":\"~/Web.config\"}"), "application/json; charset=utf-8");
+            Assert.Equal(500, read.Status);
+            Assert.DoesNotContain("<configuration>", read.Body);
         }
 
         [Fact]
@@ -93,6 +106,8 @@ namespace PELTAVEX.Tests
             string refused = Upload("~/up/", "../../evil.txt", 0, 1, "bad");
             Assert.Contains("\"error\"", refused);
             Assert.False(File.Exists(Path.Combine(Path.GetDirectoryName(site.Root), "evil.txt")));
+            Assert.Contains("\"error\"", Upload("~/", "Web.config", 0, 1, "bad"));
+            Assert.Contains("<configuration>", File.ReadAllText(site.PathOf("Web.config")));
         }
 
         string Upload(string path, string name, int chunk, int chunks, string content)

@@ -26,7 +26,7 @@ namespace PELTAVEX.Tests
                 string site = t.Combine("site");
 
                 string withRoot = t.Combine("root.zip");
-                Assert.True(ZipHelper.GenerateZipFile(new List<string> { site }, withRoot, "c").success);
+                Assert.True(ZipHelper.GenerateZipFile(new List<string> { site }, withRoot, "<i>c</i>").success);
                 Assert.Equal(new[] { "site/a.txt", "site/sub/b.txt" }, Entries(withRoot));
 
                 string noRoot = t.Combine("noroot.zip");
@@ -39,6 +39,7 @@ namespace PELTAVEX.Tests
                 Assert.Equal("beta", File.ReadAllText(Path.Combine(outDir, "sub", "b.txt")));
 
                 Assert.Contains("sub/b.txt", ZipHelper.GetZipInfo(noRoot));
+                Assert.Contains("<p>Comment: &lt;i&gt;c&lt;/i&gt;</p>", ZipHelper.GetZipInfo(withRoot));
             }
         }
 
@@ -76,6 +77,7 @@ namespace PELTAVEX.Tests
                 JsonResponse r = ZipHelper.UnzipFile(zip, t.Combine("out"), true);
                 Assert.False(r.success);
                 Assert.False(File.Exists(t.Combine("evil.txt")));
+                Assert.False(PackageHelper.Decompression(zip, t.Combine("out")).success);
             }
         }
     }
