@@ -63,6 +63,17 @@ namespace PELTAVEX.Tests
             Assert.True(File.Exists(site.PathOf("ops/x/to/c.txt")));
             Assert.False(site.Files("Extract", new { path = "~/ops/to.zip", dest = "~/bin/" })["success"]);
             Assert.False(Directory.Exists(site.PathOf("bin/to")));
+            using (ZipFile z = new ZipFile())
+            {
+                z.AddEntry("Default.aspx", "bad");
+                z.AddEntry("bin/bad.dll", "bad");
+                z.AddEntry("ops/from-zip.txt", "ok");
+                z.Save(site.PathOf("ops/site.zip"));
+            }
+            Assert.True(site.Files("Extract", new { path = "~/ops/site.zip", dest = "~/", overwrite = true })["success"]);
+            Assert.True(File.Exists(site.PathOf("ops/from-zip.txt")));
+            Assert.NotEqual("bad", File.ReadAllText(site.PathOf("Default.aspx")));
+            Assert.False(File.Exists(site.PathOf("bin/bad.dll")));
 
             Assert.Equal("/ops/b.txt", site.Files("DownloadFiles", new { paths = "~/ops/b.txt" })["message"]);
             dynamic download = site.Files("DownloadFiles", new { paths = "~/ops/b.txt,~/ops/to" });

@@ -318,7 +318,11 @@ namespace PELTAVEX.Web.FileExplorer.FileExplorer.WebServices
             //解压缩至dest
             string path_map = Server.MapPath(path);
             string dest_map = Server.MapPath(dest);
-            JsonResponse response = ZipHelper.UnzipFile(path_map, dest_map, overwrite);
+            //dest之下被保护的路径不解压
+            string destPath = VirtualPathUtility.ToAppRelative(dest.Replace('\\', '/')).TrimEnd('/');
+            string exceptions = string.Join(",", config.ProtectedPaths.Where(p => p.RelativePath.StartsWith(destPath + "/", StringComparison.OrdinalIgnoreCase) && !this.Allowed(p.RelativePath, "w"))
+                .Select(p => p.RelativePath.Substring(destPath.Length) + "," + p.RelativePath.Substring(destPath.Length) + "/"));
+            JsonResponse response = ZipHelper.UnzipFile(path_map, dest_map, overwrite, exceptions);
             return response;
         }
 
