@@ -141,8 +141,8 @@ namespace PELTAVEX.Web.FileExplorer.FileExplorer.WebServices
 
         public bool Allowed(string relativePath, string type)
         {
-            // 规范化为应用内的虚拟路径（“..”越过根目录时抛出异常）；被保护路径之下的路径同样被保护
-            relativePath = VirtualPathUtility.ToAppRelative(relativePath.Trim().Replace('\\', '/')).TrimEnd('/');
+            // 被保护路径之下的路径同样被保护
+            relativePath = AppRelative(relativePath);
 
             IEnumerable<ProtectedPath> protectPaths;
             if (type == "r")
@@ -175,6 +175,14 @@ namespace PELTAVEX.Web.FileExplorer.FileExplorer.WebServices
             {
                 return true;
             }
+        }
+
+        /// <summary>
+        /// 规范化为应用内的虚拟路径，不带结尾的“/”（“..”越过根目录时抛出异常）
+        /// </summary>
+        private static string AppRelative(string path)
+        {
+            return VirtualPathUtility.ToAppRelative(path.Trim().Replace('\\', '/')).TrimEnd('/');
         }
 
         private static bool Covers(string protectedPath, string relativePath)
@@ -319,8 +327,8 @@ namespace PELTAVEX.Web.FileExplorer.FileExplorer.WebServices
             string path_map = Server.MapPath(path);
             string dest_map = Server.MapPath(dest);
             //dest之下被保护的路径不解压
-            string destPath = VirtualPathUtility.ToAppRelative(dest.Replace('\\', '/')).TrimEnd('/');
-            string exceptions = string.Join(",", config.ProtectedPaths.Where(p => p.RelativePath.StartsWith(destPath + "/", StringComparison.OrdinalIgnoreCase) && !this.Allowed(p.RelativePath, "w"))
+            string destPath = AppRelative(dest);
+            string exceptions = string.Join(",", config.ProtectedPaths.Where(p => Covers(destPath, p.RelativePath) && !this.Allowed(p.RelativePath, "w"))
                 .Select(p => p.RelativePath.Substring(destPath.Length) + "," + p.RelativePath.Substring(destPath.Length) + "/"));
             JsonResponse response = ZipHelper.UnzipFile(path_map, dest_map, overwrite, exceptions);
             return response;
